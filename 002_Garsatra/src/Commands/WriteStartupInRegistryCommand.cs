@@ -1,0 +1,19 @@
+using Garsatra.SystemTools;
+using Garsatra.Notifications;
+using Garsatra.Language;
+
+namespace Garsatra.Commands
+{
+    public class WriteStartupInRegistryCommand : MainCommand
+    {
+        protected override void ImplementCommand()
+        {
+            // A failed write only shows a notice; the command still finishes normally.
+            if (!RunOnWindowsStartup.WriteAppToStartup())
+            {
+                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Notify_FailStartupAdd, NotificationActionType.NONE, null);
+            }
+            RaiseCommandFinished();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Garsatra.Editor.Parameters {
+    public enum LineStyle {
+        Solid,
+        Dashed
+    };
+}

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+
+namespace Garsatra.Files
+{
+    public class FileTitle
+    {
+        public string Name { get; set; }
+        public DateTime Date { get; private set; }
+
+        public FileTitle(string pictureName, DateTime dateTime)
+        {
+            Name = pictureName;
+            Date = dateTime;
+        }
+        
+        /// <summary>
+        /// Despite the name, no date is added; the result is the same as ToPureNameWithoutDate.
+        /// </summary>
+        public string ToFileName()
+        {
+            return CleanFileName(Name);
+        }
+
+        public string ToPureNameWithoutDate()
+        {
+            return CleanFileName(Name);
+        }
+
+
+        /// <summary>
+        /// Replaces invalid path characters plus '/', '\' and ':' with '_'. Example: "a/b:c"
+        /// becomes "a_b_c". Other characters invalid only in file names are left as they are.
+        /// </summary>
+        public static string CleanFileName(string fname)
+        {
+            foreach (var invalidPathChar in Path.GetInvalidPathChars())
+            {
+                fname = fname.Replace(invalidPathChar, '_');
+            }
+
+            fname = fname.Replace('/', '_');
+            fname = fname.Replace('\\', '_');
+            fname = fname.Replace(':', '_');
+
+            return fname;
+        }
+    }
+}

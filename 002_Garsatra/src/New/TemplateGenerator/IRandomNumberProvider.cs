@@ -1,0 +1,8 @@
+namespace Garsatra.New.TemplateGenerator {
+    internal interface IRandomNumberProvider {
+        /// <summary>
+        /// Implementations return a value in [0, upperLimit).
+        /// </summary>
+        int GetRandomNumber(int upperLimit);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Garsatra.New.TemplateGenerator {
+    internal interface IRandomizer {
+        /// <summary>
+        /// Returns one character from a fixed palette.
+        /// </summary>
+        char GetRandomLetterOrDigit();
+    }
+}

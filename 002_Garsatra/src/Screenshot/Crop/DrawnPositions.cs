@@ -1,0 +1,11 @@
+using Garsatra.Editor.View.Windows;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Garsatra.Screenshot.Crop {
+    /// <summary>
+    /// None marks that no corner is involved.
+    /// </summary>
+    public enum DrawnPositions { NorthWest, NorthEast, SouthWest, SouthEast, None }
+
+}
