@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+
+namespace Garsatra.Tests
+{
+	/// Points the per-user folders (AppData, LocalAppData, Documents) at a fresh temporary folder,
+	/// before any class of the program reads them.
+	static class Sandbox
+	{
+		public static readonly string Root = Path.Combine(Path.GetTempPath(), "garsatra-tests-" + Guid.NewGuid().ToString("N"));
+
+		static Sandbox()
+		{
+			Directory.CreateDirectory(Root);
+			Environment.SetEnvironmentVariable("HOME", Root);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "AppData"));
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "LocalAppData"));
+		}
+
+		public static string AppData { get { return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData); } }
+		public static string LocalAppData { get { return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData); } }
+
+		public static void Init() { }
+	}
+}
