@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using Xunit;
+
+// The program keeps its state in singletons (settings, language, logs): one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Garsatra.Tests
 {
