@@ -11,18 +11,11 @@ using Garsatra.Files;
 using Garsatra.Language;
 using Garsatra.Logs;
 using Garsatra.Measure;
-using Garsatra.Movie;
 using Garsatra.Native;
 using Garsatra.Notifications;
-using Garsatra.Rendering;
 using Garsatra.Server;
-using Garsatra.Settings;
-using Garsatra.SideEditor;
-using Garsatra.Uploaders;
 using Garsatra.Webcam;
 using Garsatra.Login;
-using Garsatra.Animation;
-using Garsatra.User;
 
 
 namespace Garsatra

@@ -17,7 +17,6 @@ using System.Threading;
 using Garsatra.Transport.StandardRequests;
 using Garsatra.Transport;
 using System.ComponentModel;
-using Garsatra.AppDataExchange.MessageServer;
 
 namespace Garsatra.AppSettings
 {

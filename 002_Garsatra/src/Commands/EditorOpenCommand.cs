@@ -5,7 +5,6 @@ using System.Windows.Media.Imaging;
 using Garsatra.AppSettings;
 using Garsatra.Files;
 using Garsatra.GoogleAnalytics;
-using Garsatra.GoogleAnalytics.Data;
 using Garsatra.Language;
 using Garsatra.Logs;
 using Garsatra.Native;

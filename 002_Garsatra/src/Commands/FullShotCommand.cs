@@ -5,7 +5,6 @@ using System.Windows.Media.Imaging;
 using Garsatra.AppSettings;
 using Garsatra.Files;
 using Garsatra.Logs;
-using Garsatra.Drivers;
 using Garsatra.Notifications;
 using Garsatra.Language;
 using Garsatra.SystemTools;

@@ -9,7 +9,6 @@ using Garsatra.Language;
 using Newtonsoft.Json;
 using Garsatra.Transport.StandardRequests;
 using Garsatra.Transport;
-using Garsatra.Transport.Messages;
 
 namespace Garsatra.Commands
 {

@@ -1,4 +1,3 @@
-using Garsatra.Drivers;
 using Garsatra.Logs;
 using Garsatra.Transport.StandardRequests;
 using Garsatra.AppSettings;

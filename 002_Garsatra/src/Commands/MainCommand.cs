@@ -2,7 +2,6 @@ using System.Windows;
 using System;
 
 using Garsatra.Logs;
-using Garsatra.Drivers;
 using System.Windows.Threading;
 
 namespace Garsatra.Commands

@@ -2,11 +2,9 @@ using System;
 using System.Windows;
 using Garsatra.AppSettings;
 using Garsatra.GoogleAnalytics;
-using Garsatra.Handlers;
 using Garsatra.Language;
 using Garsatra.Logs;
 using Garsatra.Notifications;
-using Garsatra.Transport.Logics;
 using Ionic.Zip;
 using Garsatra.Transport;
 

@@ -4,7 +4,7 @@ using System.Threading;
 using Garsatra.AppSettings;
 using Garsatra.Commands;
 using Garsatra.Files;
-using Garsatra.GoogleAnalytics.GoogleAnalyticsProvider;
+using Garsatra.GoogleAnalytics;
 using Garsatra.Logs;
 using Garsatra.Notifications;
 using Renci.SshNet;

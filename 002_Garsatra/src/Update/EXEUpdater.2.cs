@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
-using Garsatra.ServiceManager;
 using Garsatra.Logs;
 using Garsatra.Server;
 

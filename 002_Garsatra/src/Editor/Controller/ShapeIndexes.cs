@@ -4,7 +4,6 @@ using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Garsatra.Editor.View.Components;
-using Garsatra.Editor.Model;
 using Garsatra.Editor.Shapes;
 
 namespace Garsatra.Editor.Controller

@@ -1,7 +1,6 @@
 using System;
 using Garsatra.Editor.Parameters;
 using System.Windows;
-using Garsatra.Editor.View.Logical;
 using Garsatra.Editor.Controller;
 using Garsatra.Files;
 

@@ -1,6 +1,4 @@
 using System.Windows;
-using com.privevia.FRTHelpers;
-using com.privevia.Extensions.WPF;
 
 namespace Garsatra.Screenshot.Crop {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Windows;
-using Garsatra.Editor.Model;
 
 namespace Garsatra.Screenshot.Crop
 {

@@ -1,4 +1,3 @@
-using Garsatra.Editor.View.Windows;
 using System.Windows;
 using System.Windows.Controls;
 

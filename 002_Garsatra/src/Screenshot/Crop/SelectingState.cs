@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using Garsatra.Logs;
-using Garsatra.Operations;
 using Garsatra.Measure;
-using Garsatra.Settings;
 
 namespace Garsatra.Screenshot.Crop
 {

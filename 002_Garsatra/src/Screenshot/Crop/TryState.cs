@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using System.Windows;
 using Garsatra.Logs;
-using Garsatra.Operations;
 using Garsatra.Measure;
 
 namespace Garsatra.Screenshot.Crop

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 
 using DirectShowLib;
-using Garsatra.ServiceManager;
 using Garsatra.Logs;
 
 namespace Garsatra.Streaming.Recording

@@ -6,8 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Garsatra.Editor.Controller;
-using Garsatra.Editor.Model;
-using Garsatra.Editor.Controller.ActionLib;
 using Garsatra.Editor.View.ProjectorComponents;
 
 namespace Garsatra.Editor.View.Components

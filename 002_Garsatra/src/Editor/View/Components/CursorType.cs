@@ -1,8 +1,6 @@
 using System.Windows.Controls;
 using Garsatra.Editor.Shapes;
 using System.Windows;
-using Garsatra.Editor.Model;
-using Garsatra.Editor.View.Windows;
 using Garsatra.Editor.Controller;
 
 namespace Garsatra.Editor.View.Components

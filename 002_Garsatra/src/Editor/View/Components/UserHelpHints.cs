@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Garsatra.Editor.Controller;
-using Garsatra.Editor.View.Windows;
-using com.privevia.FRTHelpers;
 
 namespace Garsatra.Editor.View.Components
 {

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using Garsatra.Editor.View.ProjectorComponents;
 using System.ComponentModel;
 using System.Windows.Controls;
-using Garsatra.Editor.Model;
 using System.Windows.Media.Effects;
 
 namespace Garsatra.Editor.View.ProjectorComponents

@@ -7,10 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Garsatra.Editor.Controller;
-using Garsatra.Editor.Model;
-using Garsatra.Editor.View.Dialogs;
-using Garsatra.Localization.Resources;
-using Garsatra.Editor.Controller.Projector;
 using Garsatra.Editor.View;
 using Garsatra.Logs;
 
