@@ -25,9 +25,9 @@ namespace Garsatra.Transport
                         Uri proxyAddress = request.Proxy.GetProxy(new Uri(address));
 
                         // remove https scheme because proxy doesnt support it and will fail to connect
-                        if (proxyAddress.AbsolutePath.StartsWith("https"))
+                        if (proxyAddress.AbsoluteUri.StartsWith("https"))
                         {
-                            proxyAddress = new Uri(proxyAddress.AbsolutePath.Replace("https", "http"));
+                            proxyAddress = new Uri(proxyAddress.AbsoluteUri.Replace("https", "http"));
                         }
 
                         request.Proxy = new WebProxy(proxyAddress, true, null, nc);

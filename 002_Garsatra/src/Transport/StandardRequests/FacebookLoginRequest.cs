@@ -13,8 +13,7 @@ namespace Garsatra.Transport.StandardRequests
         }
 
         /// <summary>
-        /// Keys and their order follow the API's form fields. DeviceObject.instance is sent through
-        /// its ToString.
+        /// Keys and their order follow the API's form fields. DeviceObject.instance is sent as JSON.
         /// </summary>
         public ServerStandardAnswer Send(string iredirect_uri, string istate, string icode)
         {
