@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Garsatra;
 using Xunit;
 
@@ -39,6 +41,31 @@ namespace Garsatra.Tests
 			Assert.Equal(9, PrivitixResolver.LatestDLLVersionFound);
 			Assert.Equal(Path.Combine(local, "privitix3-1.dll"), PrivitixResolver.DLLPath);
 			Assert.Equal("Privitix", PrivitixResolver.PrivitixDLL.GetName().Name);
+
+			// Then, as App.OnStartup: bind NeedShutdown, run; the library's Exit reaches the launcher.
+			Type type = PrivitixResolver.PrivitixDLL.GetType("Privitix.GarsatraRun");
+			object run = Activator.CreateInstance(type);
+			EventInfo needShutdown = type.GetEvent("NeedShutdown");
+			needShutdown.AddEventHandler(run, Delegate.CreateDelegate(needShutdown.EventHandlerType, this, "Handle_Shutdown"));
+			string exe = Path.Combine(Sandbox.Root, "Garsatra.exe");
+			type.GetMethod("Run").Invoke(run, new object[] {
+				exe, new Dictionary<string, string> { { "osrun", "" } },
+				PrivitixResolver.PrivitixVersion, PrivitixResolver.LatestDLLVersionFound, new Version(3, 0, 0, 0) });
+
+			Type managerType = PrivitixResolver.PrivitixDLL.GetType("Garsatra.ApplicationManager");
+			object manager = managerType.GetField("instance").GetValue(null);
+			Assert.Equal(exe, managerType.GetField("pathToExe").GetValue(manager));
+			Assert.Equal(1, managerType.GetField("DLLVersion").GetValue(manager));
+			Assert.False(shutdown);
+			managerType.GetMethod("ActionExit").Invoke(manager, null);
+			Assert.True(shutdown);
+		}
+
+		bool shutdown;
+
+		void Handle_Shutdown(object sender, EventArgs e)
+		{
+			shutdown = true;
 		}
 	}
 }

@@ -1,0 +1,12 @@
+using Garsatra;
+
+namespace Privitix
+{
+    public partial class GarsatraRun
+    {
+        partial void OpenMainWindow()
+        {
+            new MainWindow();
+        }
+    }
+}
