@@ -1,7 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.Windows.Threading;
+using Garsatra.AppDataExchange;
 using Garsatra.Language;
 using Garsatra.Logs;
+using Garsatra.SystemTools;
 
 namespace Garsatra
 {
@@ -9,7 +12,7 @@ namespace Garsatra
     /// The running program: what the launcher handed over, start-up and shutdown, and the actions
     /// that hotkeys and menus run.
     /// </summary>
-    public class ApplicationManager
+    public partial class ApplicationManager
     {
         public static readonly ApplicationManager instance = new ApplicationManager();
 
@@ -36,12 +39,30 @@ namespace Garsatra
             get { return EXEVersion; }
         }
 
+        /// <summary>
+        /// Start-up, run by the main window once its handle, hotkeys and scale factors are set.
+        /// </summary>
         public void start()
         {
+            // Notifications (J) start here, before anything can show a toast.
+
+            StartTray();
+            new GarsatraURLScheme(pathToExe).CheckAndCorrect();
+            new PrivitixURLScheme(pathToExe).CheckAndCorrect();
+            new FacebookLoginURLScheme(pathToExe).CheckAndCorrect();
+            NewExplorerContextMenuManager.RefreshGarsatraItems(pathToExe);
+            StartChecks();
+
+            // Analytics (K) start here.
+
+            // Push notifications (J) start here.
+
+            // The drop zone (I) shows here when IsDropzoneShown.
         }
 
         public void shutdown()
         {
+            CloseTray();
             var handler = NeedShutdown;
             if (handler != null)
                 handler(this, EventArgs.Empty);
@@ -52,8 +73,21 @@ namespace Garsatra
             shutdown();
         }
 
+        /// <summary>
+        /// Starts the launcher again (it loads the newest library) and ends this copy.
+        /// </summary>
         public void ActionRestart()
         {
+            try
+            {
+                // The new copy must start on its own, not hand its start to this one.
+                MainWindowManager.SaveMainWindwHandle(0);
+                Process.Start(pathToExe);
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.WriteExceptionToLog("ApplicationManager.ActionRestart", ex);
+            }
             shutdown();
         }
 
@@ -104,5 +138,20 @@ namespace Garsatra
         public static void CreateMFGLink()
         {
         }
+
+        // Written in ApplicationManager.Tray.cs, so that this class, which most of the library uses,
+        // builds without the tray menu and the main window's commands.
+
+        /// <summary>
+        /// The tray icon and the start balloon.
+        /// </summary>
+        partial void StartTray();
+
+        /// <summary>
+        /// The first-run question, then the start-up registry and update checks.
+        /// </summary>
+        partial void StartChecks();
+
+        partial void CloseTray();
     }
 }

@@ -1,3 +1,4 @@
+using Garsatra.AppSettings;
 using Garsatra.Language;
 using Garsatra.Notifications;
 using Garsatra.SystemTools;
@@ -11,6 +12,7 @@ namespace Garsatra.Commands
                     {
                         NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Notify_FailStartupRemove);
                     }
+                    SettingsManager.Instance.LaunchAtStartUp = false;
 
                 RaiseCommandFinished();
             }

@@ -1,3 +1,4 @@
+using Garsatra.AppSettings;
 using Garsatra.SystemTools;
 using Garsatra.Notifications;
 using Garsatra.Language;
@@ -13,6 +14,8 @@ namespace Garsatra.Commands
             {
                 NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Notify_FailStartupAdd, NotificationActionType.NONE, null);
             }
+            // The check at start-up keeps the entry only while this is set.
+            SettingsManager.Instance.LaunchAtStartUp = true;
             RaiseCommandFinished();
         }
     }

@@ -3,8 +3,9 @@ using System.IO;
 namespace Garsatra.Properties
 {
     /// <summary>
-    /// The library's binary resources, embedded from Properties/Resources: the editor's fonts and
-    /// the pen-size cursors (placeholders: blank cursors, empty font files).
+    /// The library's binary resources, embedded from Properties/Resources: the editor's fonts, the
+    /// pen-size cursors and the tray icon (placeholders: blank cursors, empty font files, a plain
+    /// square icon).
     /// </summary>
     internal static class Resources
     {
@@ -20,6 +21,7 @@ namespace Garsatra.Properties
         internal static byte[] cur20 { get { return Read("cur20.cur"); } }
         internal static byte[] cur24 { get { return Read("cur24.cur"); } }
         internal static byte[] cur28 { get { return Read("cur28.cur"); } }
+        internal static byte[] ProgramIcon { get { return Read("Garsatra.ico"); } }
 
         private static byte[] Read(string name)
         {
