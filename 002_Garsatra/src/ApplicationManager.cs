@@ -1,7 +1,10 @@
 using System;
 using System.Windows.Threading;
+using Garsatra.Analytics;
+using Garsatra.GoogleAnalytics;
 using Garsatra.Language;
 using Garsatra.Logs;
+using Garsatra.Notifications;
 
 namespace Garsatra
 {
@@ -38,10 +41,16 @@ namespace Garsatra
 
         public void start()
         {
+            // Notifications and usage statistics; keep these last.
+            NotificationManager.Instance.Init();
+            GoogleAnalyticsProvider.Start();
+            MSAnalyticsManager.Instance.Start();
         }
 
         public void shutdown()
         {
+            GoogleAnalyticsProvider.Stop();
+            MSAnalyticsManager.Instance.Stop();
             var handler = NeedShutdown;
             if (handler != null)
                 handler(this, EventArgs.Empty);

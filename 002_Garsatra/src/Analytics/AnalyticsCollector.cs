@@ -538,7 +538,7 @@ namespace Garsatra.Analytics
                     // appInstall is recorded whenever this method is called. The caller decides
                     // whether this is really the first start.
                     MSAnalyticsManager.Instance.appInstall();
-                    Logger.Instance.WriteMessageToLog(method, "Application first start. (.NET Version: " + NETversion.GetLatestNETVersion() + ")");
+                    Logger.Instance.WriteMessageToLog(method, "Application first start. (.NET Version: " + Helpers.SystemInfoHelper.GetNetFrameworkVersion() + ")");
                 }
                 catch (Exception ex)
                 {
@@ -556,7 +556,7 @@ namespace Garsatra.Analytics
                     MSAnalyticsManager.Instance.appRun();
                     // The version lookups run after appRun. If one of them throws, the run event
                     // has already been recorded and only the exception is logged.
-                    Logger.Instance.WriteMessageToLog(method, "Application start. (.NET Version: " + NETversion.GetLatestNETVersion() + ", Library version: " + ApplicationManager.instance.DLLVersion.ToString() + ", EXE version: " + ApplicationManager.instance.EXEVersion.ToString() + ")");
+                    Logger.Instance.WriteMessageToLog(method, "Application start. (.NET Version: " + Helpers.SystemInfoHelper.GetNetFrameworkVersion() + ", Library version: " + ApplicationManager.instance.DLLVersion.ToString() + ", EXE version: " + ApplicationManager.instance.EXEVersion.ToString() + ")");
                 }
                 catch (Exception ex)
                 {

@@ -11,7 +11,7 @@ namespace Garsatra.Commands
             // A failed write only shows a notice; the command still finishes normally.
             if (!RunOnWindowsStartup.WriteAppToStartup())
             {
-                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Notify_FailStartupAdd, NotificationActionType.NONE, null);
+                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Notify_FailStartupAdd);
             }
             RaiseCommandFinished();
         }

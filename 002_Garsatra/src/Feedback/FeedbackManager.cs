@@ -21,9 +21,9 @@ namespace Garsatra.Feedback
         public static void SendFeedback(string content, string email)
         {
             if (DoSend(content, email))
-                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Feedback_ThankYou, (int)NotificationType.INFO);
+                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Feedback_ThankYou);
             else
-                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Feedback_FailedToSendFeedback, (int)NotificationType.INFO);
+                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Feedback_FailedToSendFeedback);
         }
         
         /// <summary>

@@ -35,5 +35,17 @@ namespace Garsatra.Properties
             get { return ((string)(this["ServiceAddress"])); }
             set { this["ServiceAddress"] = value; }
         }
+
+        /// <summary>
+        /// Where the Google Analytics events are posted (Measurement Protocol form fields). While
+        /// empty, that channel stays off.
+        /// </summary>
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string GoogleAnalyticsAddress
+        {
+            get { return ((string)(this["GoogleAnalyticsAddress"])); }
+            set { this["GoogleAnalyticsAddress"] = value; }
+        }
     }
 }
