@@ -67,6 +67,35 @@ namespace Garsatra.Tests
 		}
 
 		[Fact]
+		public void EventsOfARefusedPostAreSentWithTheNextOne()
+		{
+			using (var service = new FormListener())
+			{
+				Library.Settings["ServiceAddress"] = service.Address;
+				try
+				{
+					Func<int> failures = () => Regex.Matches(Logger.Instance.ReadErrors(), "Analytics thread").Count;
+					int before = failures();
+					service.Status = 500;
+					AnalyticsCollector.EventCroppedHotkeyActivated("Test");
+					MSAnalyticsManager.Instance.Stop();
+					service.Next();
+					Assert.True(SpinWait.SpinUntil(() => failures() > before, 10000));
+
+					service.Status = 200;
+					AnalyticsCollector.Print();
+					MSAnalyticsManager.Instance.Stop();
+					var names = JArray.Parse(service.Next().Form["events"]).Select(e => (string)e["name"]).ToList();
+					Assert.Equal(new[] { "hotkeyActivated", "Print" }, names.Skip(names.Count - 2));
+				}
+				finally
+				{
+					Library.Settings["ServiceAddress"] = "";
+				}
+			}
+		}
+
+		[Fact]
 		public void GoogleAnalyticsEventsAreKeptUntilAPostSucceeds()
 		{
 			File.Delete(GaFile);

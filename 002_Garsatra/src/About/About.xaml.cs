@@ -48,7 +48,7 @@ namespace Garsatra.About
             }
             catch
             {
-                NotificationManager.Instance.ShowSimpleText(string.Format(LanguageManager.Instance.Notify_CantNavigate, e.Uri));
+                NotificationManager.Instance.ShowSimpleText(string.Format(LanguageManager.Instance.Notify_CantNavigate, e.Uri), NotificationActionType.NONE, null);
             }
         }
 

@@ -17,6 +17,7 @@ namespace Garsatra.Analytics
         private const int _timeout = 5000;
 
         private List<object> _events;
+        private EventsHolder _holder;
         private string _device;
         private string _session;
         private int _time;
@@ -25,8 +26,10 @@ namespace Garsatra.Analytics
 	    public MSAnalyticsHandler(EventsHolder events, string device, string session)
         {
             // The events are copied at construction. Events added to the holder later are not part
-            // of this batch, and clearing the holder does not empty it.
+            // of this batch, and clearing the holder does not empty it. A batch that fails goes
+            // back to the holder, to be sent with the next one.
             _events = new List<object>(events.ToList());
+            _holder = events;
             _device = device;
             _session = session;
 		    // The timestamp is taken at construction, not when the background request actually
@@ -54,11 +57,13 @@ namespace Garsatra.Analytics
                         else
                         {
                             Logger.Instance.WriteMessageToLog("MSAnalyticsHandler.Send", "Analytics failed");
+                            Keep();
                         }
                     }
                     catch (Exception ex)
                     {
                         Logger.Instance.WriteExceptionToLog("Analytics thread [ins]", ex);
+                        Keep();
                     }
                 });
             }
@@ -66,6 +71,12 @@ namespace Garsatra.Analytics
             {
                 Logger.Instance.WriteExceptionToLog("MSAnalyticsHandler.start", ex);
             }
+        }
+
+        private void Keep()
+        {
+            foreach (var item in _events)
+                _holder.Add(item);
         }
     }
 }

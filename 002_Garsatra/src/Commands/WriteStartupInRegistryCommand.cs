@@ -12,7 +12,7 @@ namespace Garsatra.Commands
             // A failed write only shows a notice; the command still finishes normally.
             if (!RunOnWindowsStartup.WriteAppToStartup())
             {
-                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Notify_FailStartupAdd);
+                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Notify_FailStartupAdd, NotificationActionType.NONE, null);
             }
             // The check at start-up keeps the entry only while this is set.
             SettingsManager.Instance.LaunchAtStartUp = true;

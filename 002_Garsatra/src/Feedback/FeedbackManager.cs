@@ -21,9 +21,9 @@ namespace Garsatra.Feedback
         public static void SendFeedback(string content, string email)
         {
             if (DoSend(content, email))
-                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Feedback_ThankYou);
+                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Feedback_ThankYou, (int)NotificationType.INFO);
             else
-                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Feedback_FailedToSendFeedback);
+                NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Feedback_FailedToSendFeedback, (int)NotificationType.INFO);
         }
         
         /// <summary>

@@ -102,6 +102,14 @@ namespace Garsatra.Notifications
         }
 
         /// <summary>
+        /// A text notice of the INFO kind with the given action.
+        /// </summary>
+        public void ShowSimpleText(string text, NotificationActionType action, AdditionalBehaviour add)
+        {
+            ShowSimpleText(text, (int)NotificationType.INFO, add);
+        }
+
+        /// <summary>
         /// Показать результат загрузки
         /// </summary>
         /// <param name="mainText"></param>
