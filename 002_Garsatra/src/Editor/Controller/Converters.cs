@@ -18,7 +18,7 @@ namespace Garsatra.Editor.Controller
             object Parameter, System.Globalization.CultureInfo culture)
         {
             // Casting throws on a null or non-LineStyle value.
-            return (LineStyle)value == LineStyle.Solid ? MSButtonState.SimplePushed : MSButtonState.SimpleNormal;
+            return (LineStyle)value == LineStyle.Solid ? MSButtonState.Pressed : MSButtonState.Active;
         }
 
         public object ConvertBack(object value, Type targetType,
@@ -36,7 +36,7 @@ namespace Garsatra.Editor.Controller
         public object Convert(object value, Type targetType,
             object Parameter, System.Globalization.CultureInfo culture)
         {
-            return (LineStyle)value == LineStyle.Dashed ? MSButtonState.SimplePushed : MSButtonState.SimpleNormal;
+            return (LineStyle)value == LineStyle.Dashed ? MSButtonState.Pressed : MSButtonState.Active;
         }
 
         public object ConvertBack(object value, Type targetType,

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows;
 using System.Windows.Controls;
 using Garsatra.Editor.View.Components;
+using CursorType = Garsatra.Editor.View.Components.CursorType;
 using Garsatra.Editor.Controller.Commands;
 
 namespace Garsatra.Editor.Controller.InputStates

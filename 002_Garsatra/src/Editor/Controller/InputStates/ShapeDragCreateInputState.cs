@@ -3,6 +3,7 @@ using System.Windows;
 using Garsatra.Editor.Shapes;
 using Garsatra.Editor.Controller.Commands;
 using Garsatra.Editor.View.Components;
+using CursorType = Garsatra.Editor.View.Components.CursorType;
 
 namespace Garsatra.Editor.Controller.InputStates
 {

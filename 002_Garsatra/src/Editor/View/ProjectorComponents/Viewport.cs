@@ -656,7 +656,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
         /// Called by Width & Height 
         /// </summary>
         /// <param name="newSize"></param>
-        public void SetTemporaryRealSize(ref Size newSize, bool? saveWidth)
+        public void SetTemporaryRealSize(ref Size newSize, bool? saveWidth = null)
         {
             bool notLessThanOne;
             // This stays true when the ratio is not kept, so any rounded size is accepted then.
