@@ -62,10 +62,12 @@ namespace Garsatra.Editor.Shapes
     }
 
     /// <summary>
-    /// Left empty: the real offset is fixed through the sibling in FixTemporaryOffset.
+    /// The caption follows its arrow, so the arrow is moved instead.
     /// </summary>
     public override void ApplyRealOffset(double realXoffset, double realYoffset)
     {
+      if (sibling != null)
+        sibling.ApplyRealOffset(realXoffset, realYoffset);
     }
     public override void FixTemporaryOffset(out double realDX, out double realDY)
     {

@@ -72,7 +72,7 @@ namespace Garsatra.Editor.Controller.Factories
         {
             // The blur gets a CacheUpdater wrapping the frame's DrawFullScene, so it can ask for
             // the whole scene to be redrawn.
-            return new ShapeDragCreateInputState(context, new SquareBlur(context.shapeParameters, context.frame.Scale,
+            return new ShapeDragCreateInputState(context, new Blur(context.shapeParameters, context.frame.Scale,
                 context.frame.ResizeScaleX, context.frame.ResizeScaleY,
                 new CacheUpdater(context.frame.DrawFullScene), context.frame.markersLayer, context.NextIDForShape),
                 position, mods);
