@@ -11,6 +11,7 @@ using Garsatra.Editor.Controller.InputStates;
 using Garsatra.Editor.Parameters;
 using Garsatra.Editor.Shapes;
 using Garsatra.Editor.View.Components;
+using CursorType = Garsatra.Editor.View.Components.CursorType;
 using Garsatra.Editor.View.ProjectorComponents;
 using Garsatra.Files;
 using Garsatra.GoogleAnalytics;
@@ -662,6 +663,10 @@ namespace Garsatra.Editor.Controller
 					else if (method == "Z")
 					{
 						cmd = ZorderCommand.FromXML(cmdHolder, shapesById);
+					}
+					else if (method == "Resize")
+					{
+						cmd = ResizeCommand.FromXML(cmdHolder);
 					}
 					
 					// Unknown command names leave cmd null and are skipped.

@@ -133,18 +133,17 @@ namespace Garsatra.Editor.Controller.Commands
             bool wasSlipping = true;
 
             // Undo steps back through slipping commands together with the first non-slipping one
-            // below them; a failing command keeps wasSlipping at its last value and the loop
-            // continues.
+            // below them.
             while (CanUndo() && wasSlipping != false)
             {
                 --indexAfterLastCommand;
+                wasSlipping = commands[indexAfterLastCommand].SlippingCommand;
 
                 try
                 {
                     // Exceptions are swallowed, so a failing command still moves the index and
                     // does not stop the walk.
                     commands[indexAfterLastCommand].Undo(context);
-                    wasSlipping = commands[indexAfterLastCommand].SlippingCommand;
                 }
                 catch
                 {
@@ -175,10 +174,10 @@ namespace Garsatra.Editor.Controller.Commands
 
                 while (CanRedo() && wasSlipping != false)
                 {
+                    wasSlipping = commands[indexAfterLastCommand].SlippingCommand;
                     try
                     {
                         commands[indexAfterLastCommand].Redo(context);
-                        wasSlipping = commands[indexAfterLastCommand].SlippingCommand;
                     }
                     catch
                     {

@@ -44,10 +44,21 @@ namespace Garsatra.Editor.Controller.Commands
         }
 
         /// <summary>
-        /// The resize writes nothing here, so it is not stored in a saved project.
+        /// Each size is written as a point holding width and height.
         /// </summary>
         public override void InnerWriteToXML(PrivitixWriter writer, ref List<uint> writtedIDs, ref List<Shape> shapesToWrite)
         {
+            writer.StartCommandWrite("Resize", ID);
+            writer.WritePoint("Old", new Point(_oldSize.Width, _oldSize.Height));
+            writer.WritePoint("New", new Point(_newSize.Width, _newSize.Height));
+            writer.EndCommandWrite();
+        }
+
+        public static ResizeCommand FromXML(CommandHolder holder)
+        {
+            Point oldSize = holder.GetPointFromFirstLevel("Old");
+            Point newSize = holder.GetPointFromFirstLevel("New");
+            return new ResizeCommand(new Size(oldSize.X, oldSize.Y), new Size(newSize.X, newSize.Y)) { ID = holder.GetCommandID() };
         }
     }
 }
