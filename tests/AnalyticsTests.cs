@@ -74,7 +74,7 @@ namespace Garsatra.Tests
 				Library.Settings["ServiceAddress"] = service.Address;
 				try
 				{
-					Func<int> failures = () => Regex.Matches(Logger.Instance.ReadErrors(), "Analytics thread").Count;
+					Func<int> failures = () => Regex.Matches(Logger.Instance.ReadErrors(), "Analytics thread.*InternalServerError").Count;
 					int before = failures();
 					service.Status = 500;
 					AnalyticsCollector.EventCroppedHotkeyActivated("Test");

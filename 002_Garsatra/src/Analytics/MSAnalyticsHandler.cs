@@ -56,14 +56,14 @@ namespace Garsatra.Analytics
                         }
                         else
                         {
-                            Logger.Instance.WriteMessageToLog("MSAnalyticsHandler.Send", "Analytics failed");
                             Keep();
+                            Logger.Instance.WriteMessageToLog("MSAnalyticsHandler.Send", "Analytics failed");
                         }
                     }
                     catch (Exception ex)
                     {
-                        Logger.Instance.WriteExceptionToLog("Analytics thread [ins]", ex);
                         Keep();
+                        Logger.Instance.WriteExceptionToLog("Analytics thread [ins]", ex);
                     }
                 });
             }
