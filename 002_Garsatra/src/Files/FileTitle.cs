@@ -29,12 +29,12 @@ namespace Garsatra.Files
 
 
         /// <summary>
-        /// Replaces invalid path characters plus '/', '\' and ':' with '_'. Example: "a/b:c"
-        /// becomes "a_b_c". Other characters invalid only in file names are left as they are.
+        /// Replaces the characters invalid in file names, and '/', '\' and ':' on every system,
+        /// with '_'. Example: "a/b:c" becomes "a_b_c".
         /// </summary>
         public static string CleanFileName(string fname)
         {
-            foreach (var invalidPathChar in Path.GetInvalidPathChars())
+            foreach (var invalidPathChar in Path.GetInvalidFileNameChars())
             {
                 fname = fname.Replace(invalidPathChar, '_');
             }

@@ -191,6 +191,28 @@ namespace Garsatra.Measure
 
 
 		/// <summary>
+		/// Left edge of the area that all screens cover together, in pixels.
+		/// </summary>
+		public static double Xmin
+		{
+			get
+			{
+				return SystemInformation.VirtualScreen.Left;
+			}
+		}
+
+		/// <summary>
+		/// Top edge of the area that all screens cover together, in pixels.
+		/// </summary>
+		public static double Ymin
+		{
+			get
+			{
+				return SystemInformation.VirtualScreen.Top;
+			}
+		}
+
+		/// <summary>
 		/// Constructor by known screen
 		/// </summary>
 		public ScreenMeasures(Screen screen)

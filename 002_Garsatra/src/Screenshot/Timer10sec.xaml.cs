@@ -39,7 +39,9 @@ namespace Garsatra.Screenshot
 
             if (sb != null)
             {
-                sb.Begin();
+                // Begun on root, which resolves the names of the label and the arc it animates; a
+                // second Begin starts it over.
+                sb.Begin(root);
                 root.Visibility = System.Windows.Visibility.Visible;
             }
         }
