@@ -9,7 +9,7 @@ namespace Garsatra
     /// The running program: what the launcher handed over, start-up and shutdown, and the actions
     /// that hotkeys and menus run.
     /// </summary>
-    public class ApplicationManager
+    public partial class ApplicationManager
     {
         public static readonly ApplicationManager instance = new ApplicationManager();
 
@@ -63,22 +63,27 @@ namespace Garsatra
 
         public static void ActionCrop_Key()
         {
+            TakeCrop(false);
         }
 
         public static void ActionFullscreen_Key()
         {
+            TakeFullShot();
         }
 
         public static void ActionCropNUpload_Key()
         {
+            TakeCropAndUpload();
         }
 
         public static void ActionFrozenCrop_Key()
         {
+            TakeCrop(true);
         }
 
         public void ActionShowGarsatraEditor_Key()
         {
+            OpenLastScreenshot();
         }
 
         public void ActionShowHideDropZone_Key()
@@ -87,7 +92,21 @@ namespace Garsatra
 
         public void ActionFullscreenAfter10seconds_Key()
         {
+            TakeFullShotAfter10Seconds();
         }
+
+        // Written in ApplicationManager.Screenshots.cs, which builds once the commands that it runs
+        // and the editor do.
+
+        static partial void TakeCrop(bool frozen);
+
+        static partial void TakeCropAndUpload();
+
+        static partial void TakeFullShot();
+
+        static partial void TakeFullShotAfter10Seconds();
+
+        static partial void OpenLastScreenshot();
 
         /// <summary>
         /// After a language switch: every bound text and the tray menu read their phrases again.
