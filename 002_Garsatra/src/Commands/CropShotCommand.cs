@@ -59,6 +59,8 @@ namespace Garsatra.Commands
 			{
 				NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Notify_FailScreenshot, 5);
 				Logger.Instance.WriteExceptionToLog("CropShotCommand.StartCrop", ex);
+				// A selection that failed to open leaves the crop ready for the next one.
+				CropManager.Instance.CancelSelecting();
 			}
 		}
 
