@@ -104,22 +104,27 @@ namespace Garsatra
 
         public static void ActionCrop_Key()
         {
+            TakeCrop(false);
         }
 
         public static void ActionFullscreen_Key()
         {
+            TakeFullShot();
         }
 
         public static void ActionCropNUpload_Key()
         {
+            TakeCropAndUpload();
         }
 
         public static void ActionFrozenCrop_Key()
         {
+            TakeCrop(true);
         }
 
         public void ActionShowGarsatraEditor_Key()
         {
+            OpenLastScreenshot();
         }
 
         public void ActionShowHideDropZone_Key()
@@ -128,7 +133,21 @@ namespace Garsatra
 
         public void ActionFullscreenAfter10seconds_Key()
         {
+            TakeFullShotAfter10Seconds();
         }
+
+        // Written in ApplicationManager.Screenshots.cs, which builds once the commands that it runs
+        // and the editor do.
+
+        static partial void TakeCrop(bool frozen);
+
+        static partial void TakeCropAndUpload();
+
+        static partial void TakeFullShot();
+
+        static partial void TakeFullShotAfter10Seconds();
+
+        static partial void OpenLastScreenshot();
 
         /// <summary>
         /// After a language switch: every bound text and the tray menu read their phrases again.
