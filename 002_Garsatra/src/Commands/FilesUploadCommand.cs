@@ -38,11 +38,12 @@ namespace Garsatra.Commands
 
 		protected override void ImplementCommand()
 		{
-			// Aborts with no CommandFinished event, so waiting callers get no result.
+			// Aborts with a failed CommandFinished, so a waiting caller can keep its file.
 			if (SettingsManager.Instance.UploadMethodIndex == 0 && !SettingsManager.Instance.IsLoggedIn)
 			{
 				NotificationManager.Instance.ShowSimpleText(LanguageManager.Instance.Notify_YouHaveToLogIn, 2);
 				WindowsManager.ShowLoginWindow();
+				RaiseCommandFinished(new FilesUploadedEventArgs(false, String.Empty));
 				return;
 			}
 			

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Shapes;
 using Garsatra.Language;
 using Garsatra.Streaming.Recording;
 using Garsatra.Server;

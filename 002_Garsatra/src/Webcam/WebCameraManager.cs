@@ -78,19 +78,27 @@ namespace Garsatra.Webcam
             {
                 if (state != newState)
                 {
-                    if (state != null)
+                    // The switch is made before Exit, so a failure handled inside Exit (the camera
+                    // does not open in IdleState.Exit) can move on to Idle. Enter of the state
+                    // passed over is then skipped.
+                    var oldState = state;
+                    state = newState;
+                    if (oldState != null)
                     {
                         // A failing Exit is swallowed and the switch still happens. The same holds
                         // for Enter, so state changes even if Enter throws.
                         try
                         {
-                            state.Exit();
+                            oldState.Exit();
                         }
                         catch
                         { 
                         }
                     }
-                    state = newState;
+                    if (state != newState)
+                    {
+                        return;
+                    }
                     try
                     {
                         state.Enter();

@@ -78,7 +78,7 @@ namespace Garsatra.Streaming.Recording
         private void CreatePath()
         {
 
-            folderPath = RecordFolder.GetRecordFolder();
+            folderPath = new RecordFolder().GetRecordFolder();
 
             fileName = Path.GetRandomFileName();
 

@@ -693,7 +693,7 @@ namespace Garsatra.Streaming.UI
         private bool hasFilm;
 
         /// <summary>
-        /// The first press (not recording, no film yet) starts recording. Any later press stops the
+        /// A press with no film yet starts recording. Once a recording has started, a press stops the
         /// timer and closes the window, and Window_Closed then calls RecForceStop.
         /// </summary>
         private void PushRec()
@@ -833,9 +833,9 @@ namespace Garsatra.Streaming.UI
             cmbSound1.Visibility = System.Windows.Visibility.Hidden;
             cmbSound2.Visibility = System.Windows.Visibility.Hidden;
 
-            // Set even when Start failed. After this, the record button always takes the
-            // stop-and-close branch of PushRec.
-            hasFilm = true;
+            // Only a started recording makes a film. After one, the record button always takes
+            // the stop-and-close branch of PushRec; after a failed start it tries again.
+            hasFilm = IsRecording;
 
             if (IsRecording)
             {

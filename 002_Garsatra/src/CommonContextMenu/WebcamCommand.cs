@@ -1,0 +1,15 @@
+using Garsatra.Webcam;
+
+namespace Garsatra.CommonContextMenu
+{
+    /// <summary>
+    /// Tray "Webcam": opens the webcam snapshot dialog, or brings it to the front.
+    /// </summary>
+    public class WebcamCommand
+    {
+        public void Execute(object parameter)
+        {
+            WebCameraManager.Instance.Start();
+        }
+    }
+}
