@@ -1,3 +1,5 @@
+using System;
+
 namespace Garsatra.Native
 {
     /// <summary>
@@ -6,11 +8,16 @@ namespace Garsatra.Native
     public static class VideoHelper
     {
         /// <summary>
-        /// True when the recorder that the recording window uses can be set up. The components
-        /// checked by Streaming.Recording.RecordingChecker belong to the older DirectShow recorder.
+        /// True when the recorder that the recording window uses, a Windows COM component, can be
+        /// set up. (Streaming.Recording.RecordingChecker checks the components of the older
+        /// DirectShow recorder instead.)
         /// </summary>
         public static bool CanRecordVideo()
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                return false;
+            }
             using (var facade = new RecordingFacade())
             {
                 return facade.Init();
