@@ -17,6 +17,7 @@ namespace Garsatra.Login
         public MLoginWindow()
         {
             InitializeComponent();
+            lblWrong.Content = LanguageManager.Instance.Text(Phrases.LoginWindow_WrongPassword);
         }
 
         /// <summary>
