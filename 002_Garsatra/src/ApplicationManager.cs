@@ -9,7 +9,7 @@ namespace Garsatra
     /// The running program: what the launcher handed over, start-up and shutdown, and the actions
     /// that hotkeys and menus run.
     /// </summary>
-    public class ApplicationManager
+    public partial class ApplicationManager
     {
         public static readonly ApplicationManager instance = new ApplicationManager();
 
@@ -38,6 +38,9 @@ namespace Garsatra
 
         public void start()
         {
+
+            // The drop zone (I), last.
+            StartDropzone();
         }
 
         public void shutdown()
@@ -59,6 +62,12 @@ namespace Garsatra
 
         public void ActionLogout()
         {
+            // IsLoggedIn goes first: the push channel restarts on the token change and must find
+            // the user logged out.
+            AppSettings.SettingsManager.Instance.IsLoggedIn = false;
+            AppSettings.SettingsManager.Instance.Token = string.Empty;
+            AppSettings.SettingsManager.Instance.Save();
+            ReportLogout();
         }
 
         public static void ActionCrop_Key()
@@ -83,6 +92,8 @@ namespace Garsatra
 
         public void ActionShowHideDropZone_Key()
         {
+            AppSettings.SettingsManager.Instance.IsDropzoneShown = !AppSettings.SettingsManager.Instance.IsDropzoneShown;
+            AppSettings.SettingsManager.Instance.Save();
         }
 
         public void ActionFullscreenAfter10seconds_Key()
@@ -104,5 +115,10 @@ namespace Garsatra
         public static void CreateMFGLink()
         {
         }
+
+        // The drop zone and the sign-out report (I), written in ApplicationManager.Account.cs so
+        // that this class builds without them.
+        partial void StartDropzone();
+        partial void ReportLogout();
     }
 }

@@ -251,6 +251,7 @@ namespace Garsatra.Commands
 
 		private void uploadCmd_CommandFinished(object sender, CommandFinishedEventArgs ea)
 		{
+			DeleteTemporaryFile();
 			var args = ea as FilesUploadedEventArgs;
 			if (args != null)
 			{
