@@ -62,7 +62,8 @@ namespace Garsatra
 
             // Push notifications (J) start here.
 
-            // The drop zone (I) shows here when IsDropzoneShown.
+            // The drop zone, last.
+            StartDropzone();
         }
 
         public void shutdown()
@@ -100,6 +101,12 @@ namespace Garsatra
 
         public void ActionLogout()
         {
+            // IsLoggedIn goes first: the push channel restarts on the token change and must find
+            // the user logged out.
+            AppSettings.SettingsManager.Instance.IsLoggedIn = false;
+            AppSettings.SettingsManager.Instance.Token = string.Empty;
+            AppSettings.SettingsManager.Instance.Save();
+            ReportLogout();
         }
 
         public static void ActionCrop_Key()
@@ -129,6 +136,8 @@ namespace Garsatra
 
         public void ActionShowHideDropZone_Key()
         {
+            AppSettings.SettingsManager.Instance.IsDropzoneShown = !AppSettings.SettingsManager.Instance.IsDropzoneShown;
+            AppSettings.SettingsManager.Instance.Save();
         }
 
         public void ActionFullscreenAfter10seconds_Key()
@@ -179,5 +188,10 @@ namespace Garsatra
         partial void StartChecks();
 
         partial void CloseTray();
+
+        // The drop zone and the sign-out report (I), written in ApplicationManager.Account.cs so
+        // that this class builds without them.
+        partial void StartDropzone();
+        partial void ReportLogout();
     }
 }
