@@ -262,9 +262,9 @@ namespace Garsatra.Commands
 					FileTitle fileTitle = new FileTitle(Path.GetFileNameWithoutExtension(path), DateTime.UtcNow);
 
 
-					int filesize;
-					bool perHourLimit;
-					ImplementResult sendResult = uploader.Send(buf, fileTitle, fileFormatForSent, fileType, false, folderId, out filesize, out url, out perHourLimit);
+					int errorcode;
+					bool allowmodify;
+					ImplementResult sendResult = uploader.Send(buf, fileTitle, fileFormatForSent, fileType, false, folderId, out errorcode, out url, out allowmodify);
 
 					if (sendResult == ImplementResult.Success)
 					{

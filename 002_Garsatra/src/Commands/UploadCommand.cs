@@ -18,7 +18,7 @@ namespace Garsatra.Commands
         private String share;
         private Uploader uploader;
 
-        public UploadCommand(BitmapSource thePicture, FileTitle theTitle, bool theFromEditorIndicator, String theFolderid, String shareUrl, Uploader theUploader)
+        public UploadCommand(BitmapSource thePicture, FileTitle theTitle, bool theFromEditorIndicator, String theFolderid = null, String shareUrl = null, Uploader theUploader = null)
         {
             this.picture = thePicture;
             this.title = theTitle;

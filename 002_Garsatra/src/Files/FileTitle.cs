@@ -15,11 +15,11 @@ namespace Garsatra.Files
         }
         
         /// <summary>
-        /// Despite the name, no date is added; the result is the same as ToPureNameWithoutDate.
+        /// The name followed by the date, such as "shot 2024-01-31 09.30.00".
         /// </summary>
         public string ToFileName()
         {
-            return CleanFileName(Name);
+            return CleanFileName(Name + Date.ToString(" yyyy-MM-dd HH.mm.ss", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public string ToPureNameWithoutDate()

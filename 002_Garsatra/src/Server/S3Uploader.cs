@@ -123,9 +123,7 @@ namespace Garsatra.Server
 					NotificationManager.Instance.HideProgress(notificationIndex);
 				}
 				uploadresult = ImplementResult.Success;
-				// The public URL is built from the prepared name only, without S3_Path, so it
-				// matches the stored key only when the base URL already covers that prefix.
-				url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.S3_BaseURL, PrepareFileName(thetitle.ToFileName() + "." + extension));
+				url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.S3_BaseURL, filename.TrimStart('/'));
 				// The recent list is updated only after a successful upload; an exception here
 				// still leaves the result as Success.
 				var command = new AddPictureToLatestCommand(thetitle.ToPureNameWithoutDate(), DateTime.Now, pngbuffer, extension, url);
@@ -172,7 +170,7 @@ namespace Garsatra.Server
 				}
 
 				uploadresult = ImplementResult.Success;
-				url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.S3_BaseURL, PrepareFileName(fileName));
+				url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.S3_BaseURL, keyName.TrimStart('/'));
 				var command = new AddFileToLatestCommand(fileName, DateTime.Now, url);
 				command.Execute();
 			}
@@ -273,7 +271,7 @@ namespace Garsatra.Server
 		#endregion
 		private void request_Percent(double value)
 		{
-			NotificationManager.Instance.SetProgress(notificationIndex, value);
+			NotificationManager.Instance.SetProgress(notificationIndex, value * 100);
 		}
 	}
 }

@@ -21,6 +21,7 @@ namespace Garsatra.Server
 		private const int CheckTimeout = 6000; //6 seconds
 		private static ManualResetEvent checkevent;
 		private int progressIndex;
+		private double progressTotal;
 
 		#region CheckConnection
 		/// <summary>
@@ -85,6 +86,7 @@ namespace Garsatra.Server
 					sftpclient.Connect();
 					using (var ms = new MemoryStream(pngBuffer))
 					{
+						progressTotal = ms.Length;
 						sftpclient.UploadFile(ms, UploadFormatter.FormatSFTPPath(SettingsManager.Instance.SFTP_folder, filename, extension), Callback_Progress);
 					}
 					sftpclient.Disconnect();
@@ -116,14 +118,14 @@ namespace Garsatra.Server
 		}
 
 		/// <summary>
-		/// SSH.NET reports a running byte count, not a percentage as the S3 path does, so
-		/// SetProgress gets raw byte totals here.
+		/// SSH.NET reports a running byte count; the progress bar gets it as a percentage of the
+		/// upload's length.
 		/// </summary>
 		private void Callback_Progress(ulong bytesWritten)
 		{
 			if (bytesWritten != 0)
 			{
-				NotificationManager.Instance.SetProgress(progressIndex, bytesWritten);
+				NotificationManager.Instance.SetProgress(progressIndex, bytesWritten * 100 / progressTotal);
 			}
 		}
 
@@ -179,6 +181,7 @@ namespace Garsatra.Server
 					sftpClient.Connect();
 					using (var strm = new FileStream(filePath, FileMode.Open, FileAccess.Read))
 					{
+						progressTotal = strm.Length;
 						sftpClient.UploadFile(strm, UploadFormatter.FormatSFTPPath(SettingsManager.Instance.SFTP_folder, filename), Callback_Progress);
 					}
 					sftpClient.Disconnect();

@@ -6,6 +6,7 @@ using System.Security.Cryptography;
 using System.Security;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
+using System.Globalization;
 using Garsatra.AppSettings;
 
 namespace Garsatra.Transport.S3 {
@@ -280,7 +281,7 @@ namespace Garsatra.Transport.S3 {
         private string FormatCreadential(string region)
         {
             string accessKey = amazonSettings.UserId;
-            string shortDate = string.Format("{0:yyyyMMdd}", requestDateTime);
+            string shortDate = string.Format(CultureInfo.InvariantCulture, "{0:yyyyMMdd}", requestDateTime);
             return string.Format("{0}/{1}/{2}/s3/aws4_request", accessKey, shortDate, region);
         }
 
@@ -373,12 +374,12 @@ namespace Garsatra.Transport.S3 {
         private string GetTimestampIso()
         {
             // Gives a basic ISO 8601 UTC time, such as 20240101T093000Z.
-            return string.Format("{0:yyyyMMdd}T{1:HHmmss}Z", requestDateTime, requestDateTime);
+            return string.Format(CultureInfo.InvariantCulture, "{0:yyyyMMdd}T{1:HHmmss}Z", requestDateTime, requestDateTime);
         }
 
         private string GetScope(string region)
         {
-            return string.Format("{0}/{1}/s3/aws4_request", string.Format("{0:yyyyMMdd}", requestDateTime), region);
+            return string.Format("{0}/{1}/s3/aws4_request", string.Format(CultureInfo.InvariantCulture, "{0:yyyyMMdd}", requestDateTime), region);
         }
 
         private string GetStringToSign(string timeIso, string scope, string canonicalRequest)
@@ -399,7 +400,7 @@ namespace Garsatra.Transport.S3 {
         {
             // Key chain: HMAC("AWS4"+secret, date), then region, then "s3", then "aws4_request";
             // each step keys the next.
-            byte[] key = HmacSha256Generic(Encoding.UTF8.GetBytes("AWS4" + amazonSettings.SecretKey), string.Format("{0:yyyyMMdd}", requestDateTime));
+            byte[] key = HmacSha256Generic(Encoding.UTF8.GetBytes("AWS4" + amazonSettings.SecretKey), string.Format(CultureInfo.InvariantCulture, "{0:yyyyMMdd}", requestDateTime));
             byte[] newKey = HmacSha256Generic(key, region);
             byte[] newKey2 = HmacSha256Generic(newKey, "s3");
             return HmacSha256Generic(newKey2, "aws4_request");
