@@ -84,7 +84,7 @@ namespace Garsatra.Tests
 				SettingsManager.Instance.WebDAV_user = "me";
 				SettingsManager.Instance.WebDAV_password = DataProtector.Encrypt("pw");
 				SettingsManager.Instance.WebDAV_folder = "dav/shots";
-				SettingsManager.Instance.WebDAV_baseURL = "http://files.example/";
+				SettingsManager.Instance.WebDAV_baseURL = "http://files.example";
 				SettingsManager.Instance.UploadMethodIndex = 3;
 				var uploader = UploaderFactory.GetUploader();
 				Assert.IsType<WebDAVUploader>(uploader);
