@@ -22,17 +22,19 @@ namespace Garsatra.Tests
 			{
 				DateTime moment = new DateTime(2024, 3, 7, 9, 5, 2);
 
-				FileTitle title = NameFormatter.FormatFileName("Report: Q1/Q2 <draft>?", "Desktop", moment);
-				Assert.Equal("Report: Q1/Q2 <draft>? 2024-03-07 09.05.02", title.Name);
-				Assert.Equal(moment, title.Date);
-				// What the savers get: no character that a file name cannot hold.
-				string fileName = title.ToFileName();
+				// What the savers and uploaders get: the template, and no character that a file name cannot hold.
+				string fileName = new FileTitle("Report: Q1/Q2 <draft>?", moment).ToFileName();
 				Assert.StartsWith("Report_ Q1_Q2 ", fileName);
+				Assert.EndsWith(" 2024-03-07 09.05.02", fileName);
 				Assert.Equal(-1, fileName.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()));
+				SettingsManager.Instance.NameTemplate = "%Y%m%d-%W";
+				Assert.Equal("20240307-Webcam", new FileTitle("Webcam", moment).ToFileName());
 
-				// A blank foreground title gives way to the centre window's, and both to the default name.
-				Assert.Equal("Editor 2024-03-07 09.05.02", NameFormatter.FormatFileName("  ", "Editor", moment).Name);
-				Assert.Equal(LanguageManager.Instance.Image_DefaultName + " 2024-03-07 09.05.02", NameFormatter.FormatFileName(null, "", moment).Name);
+				// A shot is titled after the foreground window; a blank one gives way to the centre
+				// window's, and both to the default name.
+				Assert.Equal("Report", NameFormatter.FormatFileName("Report", "Desktop").Name);
+				Assert.Equal("Editor", NameFormatter.FormatFileName("  ", "Editor").Name);
+				Assert.Equal(LanguageManager.Instance.Image_DefaultName, NameFormatter.FormatFileName(null, "").Name);
 			}
 			finally
 			{

@@ -15,11 +15,12 @@ namespace Garsatra.Files
         }
         
         /// <summary>
-        /// The name followed by the date, such as "shot 2024-01-31 09.30.00".
+        /// The name template of the settings filled with the name and the date, such as
+        /// "shot 2024-01-31 09.30.00", so that pictures with the same name keep apart.
         /// </summary>
         public string ToFileName()
         {
-            return CleanFileName(Name + Date.ToString(" yyyy-MM-dd HH.mm.ss", System.Globalization.CultureInfo.InvariantCulture));
+            return CleanFileName(Native.NameFormatter.FileName(Name, Date));
         }
 
         public string ToPureNameWithoutDate()

@@ -7,8 +7,9 @@ using Garsatra.New.TemplateGenerator;
 namespace Garsatra.Native
 {
 	/// <summary>
-	/// Names a new picture: the template generator fills the name template of the settings
-	/// (NameTemplate) with a window title and the moment of the shot.
+	/// Names pictures: a new shot is titled after a window, and its file name is the name template
+	/// of the settings (NameTemplate) filled by the template generator with that title and the
+	/// moment of the shot.
 	/// </summary>
 	public static class NameFormatter
 	{
@@ -18,16 +19,19 @@ namespace Garsatra.Native
 		/// </summary>
 		public static FileTitle FormatFileName(string foregroundTitle, string centerTitle)
 		{
-			return FormatFileName(foregroundTitle, centerTitle, DateTime.Now);
-		}
-
-		internal static FileTitle FormatFileName(string foregroundTitle, string centerTitle, DateTime date)
-		{
 			string windowTitle = !string.IsNullOrWhiteSpace(foregroundTitle) ? foregroundTitle
 				: !string.IsNullOrWhiteSpace(centerTitle) ? centerTitle : LanguageManager.Instance.Image_DefaultName;
-			NameGenerator generator = new NameGenerator(new ScreenshotInfo(windowTitle));
+			return new FileTitle(windowTitle, DateTime.Now);
+		}
+
+		/// <summary>
+		/// The name template filled with the title (%W) and the date.
+		/// </summary>
+		public static string FileName(string title, DateTime date)
+		{
+			NameGenerator generator = new NameGenerator(new ScreenshotInfo(title));
 			generator.DateTimeProvider = new FixedDateTimeProvider(date);
-			return new FileTitle(generator.CreateName(SettingsManager.Instance.NameTemplate), date);
+			return generator.CreateName(SettingsManager.Instance.NameTemplate);
 		}
 
 		/// <summary>
