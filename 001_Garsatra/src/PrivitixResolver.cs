@@ -100,7 +100,7 @@ namespace Garsatra
 		
 		static void AddFoundFilesTolibrary(ref List<DLLfile> files, string folderToSearch)
 		{
-			foreach (string file in Directory.GetFiles(folderToSearch, "privitix*.dll"))
+			foreach (string file in Directory.GetFiles(folderToSearch, "privitix*.dll", SearchOption.AllDirectories))
 			{
 				try{						
 					DLLfile  m = new DLLfile(file);

@@ -97,12 +97,48 @@ namespace Garsatra
             LanguageManager.Instance.Refresh();
         }
 
+        /// <summary>
+        /// Writes the game-shot folder and the MFG key and modifier, as the settings hold them now,
+        /// to the side files that the game-capture program reads.
+        /// </summary>
         public static void RefreshSettingsForMFG()
         {
+            var settings = AppSettings.SettingsManager.Instance;
+            AppSettings.SettingsManager.SavePathToGameShots(settings.PathForPrivitixGames);
+            AppSettings.SettingsManager.SaveHotKeyValue(settings.MFGKey);
+            AppSettings.SettingsManager.SaveHotKeyModifier(settings.MFGModifier);
         }
 
+        /// <summary>
+        /// Puts a shortcut to the newest game-capture program (msnapgames.exe, with its icon) on
+        /// the desktop, through the Windows shell.
+        /// </summary>
         public static void CreateMFGLink()
         {
+            try
+            {
+                var search = new Games.MsnapgamesSearch();
+                string exe = search.FindLatestPrivitixGames();
+                if (exe == string.Empty)
+                {
+                    Logger.Instance.WriteMessageToLog("ApplicationManager.CreateMFGLink", "msnapgames.exe not found");
+                    return;
+                }
+                string link = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory),
+                    LanguageManager.Instance.Text(Phrases.Games_WindowTitle) + ".lnk");
+                dynamic shell = Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell"));
+                dynamic shortcut = shell.CreateShortcut(link);
+                shortcut.TargetPath = exe;
+                shortcut.WorkingDirectory = System.IO.Path.GetDirectoryName(exe);
+                string ico = search.FindIco();
+                if (ico != string.Empty)
+                    shortcut.IconLocation = ico;
+                shortcut.Save();
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.WriteExceptionToLog("ApplicationManager.CreateMFGLink", ex);
+            }
         }
     }
 }

@@ -3171,7 +3171,7 @@ namespace Garsatra.AppSettings
         {
             get
             {
-                return this.GetProperty<uint>(SettingsName.FrozenKey, "FrozenKey", 52, Convert.ToUInt32);
+                return this.GetProperty<uint>(SettingsName.FrozenKey, "FrozenKey", 51, Convert.ToUInt32);
             }
             set
             {

@@ -25,6 +25,17 @@ namespace Garsatra.Properties
         }
 
         /// <summary>
+        /// The address of the update feed that the library's update check reads.
+        /// </summary>
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://updates.example/windows/update2.xml")]
+        public string UpdateAddress
+        {
+            get { return ((string)(this["UpdateAddress"])); }
+            set { this["UpdateAddress"] = value; }
+        }
+
+        /// <summary>
         /// When set (for example "http://127.0.0.1:8085"), every request to the account service
         /// goes to this address instead, with the same path and query.
         /// </summary>

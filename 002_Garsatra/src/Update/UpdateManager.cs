@@ -12,7 +12,7 @@ namespace Garsatra.Update
 {
 	internal class UpdateManager
 	{
-		private const string UpdateAddress = "https://updates.example/windows/update2.xml";
+		private static string UpdateAddress { get { return Settings.Default.UpdateAddress; } }
 
 		private static int _checkIntervalInMilliseconds = 3600000; // one hour
 		private static readonly object Locker = new object();
