@@ -83,7 +83,7 @@ namespace Garsatra.Update
 						Process.Start(new ProcessStartInfo("msiexec.exe")
 						{
 							UseShellExecute = true,
-							Arguments = "/i " + _installerPath,
+							Arguments = "/i \"" + _installerPath + "\"",
 							Verb = "runas"
 						});
 						Properties.Settings.Default.AllowQuoteForUpdate = false;
