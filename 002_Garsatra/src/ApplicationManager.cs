@@ -1,9 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Threading;
+using Garsatra.Analytics;
 using Garsatra.AppDataExchange;
+using Garsatra.GoogleAnalytics;
 using Garsatra.Language;
 using Garsatra.Logs;
+using Garsatra.Notifications;
 using Garsatra.SystemTools;
 
 namespace Garsatra
@@ -44,7 +47,8 @@ namespace Garsatra
         /// </summary>
         public void start()
         {
-            // Notifications (J) start here, before anything can show a toast.
+            // Notifications first, before anything can show a toast.
+            NotificationManager.Instance.Init();
 
             StartTray();
             new GarsatraURLScheme(pathToExe).CheckAndCorrect();
@@ -53,7 +57,8 @@ namespace Garsatra
             NewExplorerContextMenuManager.RefreshGarsatraItems(pathToExe);
             StartChecks();
 
-            // Analytics (K) start here.
+            GoogleAnalyticsProvider.Start();
+            MSAnalyticsManager.Instance.Start();
 
             // Push notifications (J) start here.
 
@@ -63,6 +68,8 @@ namespace Garsatra
         public void shutdown()
         {
             CloseTray();
+            GoogleAnalyticsProvider.Stop();
+            MSAnalyticsManager.Instance.Stop();
             var handler = NeedShutdown;
             if (handler != null)
                 handler(this, EventArgs.Empty);
