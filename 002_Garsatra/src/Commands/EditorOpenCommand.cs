@@ -8,6 +8,7 @@ using Garsatra.GoogleAnalytics;
 using Garsatra.Language;
 using Garsatra.Logs;
 using Garsatra.Native;
+using Garsatra.Native.Crop;
 using Garsatra.Notifications;
 using Garsatra.Properties;
 using Garsatra.Server;
@@ -75,7 +76,7 @@ namespace Garsatra.Commands
                 respond.onUploadImage = OnUploadImage;
                 respond.onEditorSecondScreenshot = OnAddScreenshot;
 
-                int editorHandle = Editor.ShowEditor(
+                int editorHandle = Native.Editor.ShowEditor(
                     picture, 
                     externalEditorPath,
                     title.Name,
@@ -136,7 +137,7 @@ namespace Garsatra.Commands
                                 Tuple<string, string> t = new Tuple<string, string>(folder.folderId, folder.displayName);
                                 lst.Add(t);
                             }
-                            Editor.SetGarsatraFolders(index, lst);
+                            Native.Editor.SetGarsatraFolders(index, lst);
                         }
                     }
                     catch(Exception exc)
@@ -339,7 +340,7 @@ namespace Garsatra.Commands
                 }
 
                 FileTitle file = new FileTitle(title, DateTime.Now);
-                UploadCommand cmd = new UploadCommand(image, file, true, folderId, null, uploader);
+                UploadCommand cmd = new UploadCommand(image, file, true, folderId, info.shareUrl, uploader);
                 cmd.Execute();
 
                 // The result follows the close setting, not whether the upload worked.
@@ -373,7 +374,7 @@ namespace Garsatra.Commands
                     {
                         if (cropResult.result != CropResultType.CANCELLED_BY_USER)
                         {
-                            Editor.SetAdditionalImage(index, cropResult.bitmap);
+                            Native.Editor.SetAdditionalImage(index, cropResult.bitmap);
                         }
                     }
                     catch (Exception exc)
@@ -385,7 +386,7 @@ namespace Garsatra.Commands
                     // back.
                     try
                     {
-						Editor.ShowEditorAfterCrop(index);
+						Native.Editor.ShowEditorAfterCrop(index);
                     }
                     catch (Exception exc)
                     {
