@@ -110,7 +110,8 @@ namespace Garsatra.Editor.View
             drawingWindow = new DrawingWindow(controller, this);
             drawingWindow.projector.SetImage(picture, controller);
             drawingWindow.SetScrolls();
-            drawingWindow.projector.SizeChanged += delegate { drawingWindow.projector.RefreshSize(); };
+            Projector projector = drawingWindow.projector;
+            projector.SizeChanged += delegate { projector.RefreshSize(); };
             drawingWindow.KeyUp += delegate(object sender, KeyEventArgs e) { controller.KeyUp(e.Key, Keyboard.Modifiers); };
 
             LanguageManager lm = LanguageManager.Instance;
