@@ -62,7 +62,25 @@ namespace Garsatra.Native.Crop
 			List<WindowsRectInfo> windows = null;
 			NativeHelper.GetWindowsRects(ref windows);
 			MagnifierImage.Instance.Frozen = isFrozen;
-			Screenshot.Crop.CropManager.Instance.Start(delegate(Screenshot.Crop.CropResult crop)
+			try
+			{
+				Screenshot.Crop.CropManager.Instance.Start(Receive(receiver, windows, isFrozen));
+			}
+			catch
+			{
+				// A selection that failed to open leaves the crop ready for the next one, and its
+				// receiver gets CANCELLED_BY_USER.
+				Screenshot.Crop.CropManager.Instance.CancelSelecting();
+				throw;
+			}
+		}
+
+		/// <summary>
+		/// The answer of the screenshots' crop, turned into the picture for the receiver.
+		/// </summary>
+		private static CropResultCallback Receive(CropResultReceiver receiver, List<WindowsRectInfo> windows, bool isFrozen)
+		{
+			return delegate(Screenshot.Crop.CropResult crop)
 			{
 				Rectangle area = Rectangle.Empty;
 				if (crop.type == Screenshot.Crop.CropResultType.Area || crop.type == Screenshot.Crop.CropResultType.AreaWithCursor)
@@ -94,7 +112,7 @@ namespace Garsatra.Native.Crop
 					receiver(Take(area, isFrozen, crop.type == Screenshot.Crop.CropResultType.AreaWithCursor));
 				};
 				timer.Start();
-			});
+			};
 		}
 
 		private static CropResult Take(Rectangle area, bool isFrozen, bool withCursor)
