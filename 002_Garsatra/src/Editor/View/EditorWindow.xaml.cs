@@ -540,8 +540,7 @@ namespace Garsatra.Editor.View
         {
             try
             {
-                controller.InputState = new ReadyInputState(controller);
-                BitmapSource current = controller.frame.DrawVisibleScene(false);
+                BitmapSource current = DrawnPicture();
                 DrawingVisual visual = new DrawingVisual();
                 using (DrawingContext dc = visual.RenderOpen())
                 {
@@ -565,6 +564,16 @@ namespace Garsatra.Editor.View
             }
         }
 
+        /// <summary>
+        /// The picture as drawn, without the shadow that the saved copies may get; a shape being
+        /// edited is finished first.
+        /// </summary>
+        private BitmapSource DrawnPicture()
+        {
+            controller.InputState = new ReadyInputState(controller);
+            return controller.frame.DrawVisibleScene(false);
+        }
+
         private void CloseByEditor()
         {
             closedByEditor = true;
@@ -572,8 +581,8 @@ namespace Garsatra.Editor.View
         }
 
         /// <summary>
-        /// The style, the picture as drawn and its title go to the close responder, and the
-        /// picture with its drawings, which stay editable, to last.privitix.
+        /// The style, the picture as drawn and its title go to the close responder (last.png and
+        /// last.title), and the picture with its drawings, which stay editable, to last.privitix.
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
@@ -584,7 +593,7 @@ namespace Garsatra.Editor.View
             try
             {
                 EditorOutput output = new EditorOutput();
-                output.lastImage = controller.GetVisibleFrame();
+                output.lastImage = DrawnPicture();
                 output.imageTitle = tbTitle.Text;
                 output.shapeColor = controller.ShapeColor;
                 output.lineWidth = controller.Width;
