@@ -18,8 +18,6 @@ namespace Garsatra.Tests
 	{
 		static NotificationTests() { Sandbox.Init(); }
 
-		const string NeedsLanguage = "NetNotificationsThreads joins the build with Garsatra.AppSettings.Language (section L)";
-
 		[Fact]
 		public void SubscriptionIsFramedAndItsAnswerPickedFromTheStream()
 		{
@@ -46,7 +44,7 @@ namespace Garsatra.Tests
 			Assert.True(TransportWrapper<NotificationSubsriptionStatusMessage>.Receive(reply).is_succed);
 		}
 
-		[Fact(Skip = NeedsLanguage)]
+		[Fact]
 		public void PushedNotificationReachesTheFrontUnlessAFieldIsMissing()
 		{
 			string errors = ErrorsDuring(() => Handle("notification", "image_url", "", "title", "Sale", "description", "50%", "action_url", "http://x/"));
@@ -59,7 +57,7 @@ namespace Garsatra.Tests
 			Assert.DoesNotContain("NotificationManager", errors);
 		}
 
-		[Fact(Skip = NeedsLanguage)]
+		[Fact]
 		public void InboxPushFetchesTheMessageForTheSignedInUser()
 		{
 			using (var service = new FormListener())
