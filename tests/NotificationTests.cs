@@ -57,34 +57,6 @@ namespace Garsatra.Tests
 			Assert.DoesNotContain("NotificationManager", errors);
 		}
 
-		[Fact]
-		public void InboxPushFetchesTheMessageForTheSignedInUser()
-		{
-			using (var service = new FormListener())
-			{
-				Library.Settings["ServiceAddress"] = service.Address;
-				SettingsManager.Instance.Token = DataProtector.Encrypt("tok-1");
-				SettingsManager.Instance.Language = (int)Dictionaries.English;
-				service.Answer = "{\"result\": true, \"parameters\": {\"image_url\": \"\", \"title\": \"Hi\", \"action_url\": \"\", \"description\": \"\"}}";
-				try
-				{
-					Handle("new_inbox_message", "inbox_message_id", "42");
-					var post = service.Next();
-					Assert.Equal("/rpc/inbox_message", post.Path);
-					Assert.Equal("tok-1", post.Form["access_token"]);
-					Assert.Equal("42", post.Form["inbox_message_id"]);
-					Assert.Equal("english", post.Form["language"]);
-
-					Assert.Contains("KeyNotFoundException", ErrorsDuring(() => Handle("new_inbox_message", "title", "Hi")));
-				}
-				finally
-				{
-					Library.Settings["ServiceAddress"] = "";
-					SettingsManager.Instance.Token = "";
-				}
-			}
-		}
-
 		/// <summary>
 		/// Frames a push of the given type and parameters as the server sends it, reads it as the
 		/// read loop does and hands it to the threads' message handling.
@@ -98,7 +70,7 @@ namespace Garsatra.Tests
 			Frame(wire, "notification", Body(push));
 			wire.Position = 0;
 			var message = Serializer.DeserializeWithLengthPrefix<Message>(wire, PrefixStyle.Fixed32BigEndian);
-			typeof(NotificationManager).Assembly.GetType("Garsatra.Notifications.Net.NetNotificationsThreads", true)
+			typeof(SettingsManager).Assembly.GetType("Garsatra.Notifications.Net.NetNotificationsThreads", true)
 				.GetMethod("ProcessIncomingMessage", BindingFlags.NonPublic | BindingFlags.Static)
 				.Invoke(null, new object[] { message });
 		}

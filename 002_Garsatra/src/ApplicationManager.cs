@@ -1,13 +1,18 @@
 using System;
 using System.Diagnostics;
+using System.Windows;
 using System.Windows.Threading;
 using Garsatra.Analytics;
 using Garsatra.AppDataExchange;
+using Garsatra.AppSettings;
+using Garsatra.Commands;
+using Garsatra.Dropzone;
 using Garsatra.GoogleAnalytics;
 using Garsatra.Language;
 using Garsatra.Logs;
 using Garsatra.Notifications;
 using Garsatra.SystemTools;
+using Garsatra.TrayIcon;
 
 namespace Garsatra
 {
@@ -15,7 +20,7 @@ namespace Garsatra
     /// The running program: what the launcher handed over, start-up and shutdown, and the actions
     /// that hotkeys and menus run.
     /// </summary>
-    public partial class ApplicationManager
+    public class ApplicationManager
     {
         public static readonly ApplicationManager instance = new ApplicationManager();
 
@@ -31,6 +36,7 @@ namespace Garsatra
         /// While set (the settings window is taking a new chord), hotkeys run nothing.
         /// </summary>
         public bool BlockHotKeys;
+        public TrayIconManager trayIcon;
 
         /// <summary>
         /// Raised by shutdown: the launcher ends the process.
@@ -62,8 +68,8 @@ namespace Garsatra
 
             // Push notifications (J) start here.
 
-            // The drop zone, last.
-            StartDropzone();
+            // The drop zone, last: it shows when IsDropzoneShown, and from then on follows it.
+            DropzoneManager.Start();
         }
 
         public void shutdown()
@@ -106,32 +112,41 @@ namespace Garsatra
             AppSettings.SettingsManager.Instance.IsLoggedIn = false;
             AppSettings.SettingsManager.Instance.Token = string.Empty;
             AppSettings.SettingsManager.Instance.Save();
-            ReportLogout();
+            AnalyticsCollector.Logout("ApplicationManager.ActionLogout");
         }
 
+        /// <summary>
+        /// A region shot, followed by the after-shot action of the settings.
+        /// </summary>
         public static void ActionCrop_Key()
         {
-            TakeCrop(false);
+            new ProcessBitmapDecorator(new CropShotCommand(false)).Execute();
         }
 
         public static void ActionFullscreen_Key()
         {
-            TakeFullShot();
+            new ProcessBitmapDecorator(new FullShotCommand()).Execute();
         }
 
+        /// <summary>
+        /// A region shot that is uploaded at once.
+        /// </summary>
         public static void ActionCropNUpload_Key()
         {
-            TakeCropAndUpload();
+            new ImmediateUploadDecorator(new CropShotCommand(false)).Execute();
         }
 
+        /// <summary>
+        /// A region shot over the picture taken as it starts.
+        /// </summary>
         public static void ActionFrozenCrop_Key()
         {
-            TakeCrop(true);
+            new ProcessBitmapDecorator(new CropShotCommand(true)).Execute();
         }
 
         public void ActionShowGarsatraEditor_Key()
         {
-            OpenLastScreenshot();
+            new LastScreenshotOpenCommand().Execute();
         }
 
         public void ActionShowHideDropZone_Key()
@@ -142,21 +157,8 @@ namespace Garsatra
 
         public void ActionFullscreenAfter10seconds_Key()
         {
-            TakeFullShotAfter10Seconds();
+            new ProcessBitmapDecorator(new FullShot10Command()).Execute();
         }
-
-        // Written in ApplicationManager.Screenshots.cs, which builds once the commands that it runs
-        // and the editor do.
-
-        static partial void TakeCrop(bool frozen);
-
-        static partial void TakeCropAndUpload();
-
-        static partial void TakeFullShot();
-
-        static partial void TakeFullShotAfter10Seconds();
-
-        static partial void OpenLastScreenshot();
 
         /// <summary>
         /// After a language switch: every bound text and the tray menu read their phrases again.
@@ -210,24 +212,60 @@ namespace Garsatra
             }
         }
 
-        // Written in ApplicationManager.Tray.cs, so that this class, which most of the library uses,
-        // builds without the tray menu and the main window's commands.
-
         /// <summary>
         /// The tray icon and the start balloon.
         /// </summary>
-        partial void StartTray();
+        private void StartTray()
+        {
+            try
+            {
+                trayIcon = new TrayIconManager();
+                SettingsManager settings = SettingsManager.Instance;
+                if (settings.ShowTipAtStart)
+                {
+                    string tip = LanguageManager.Instance.Text(Phrases.Main_StartupBalloonMain);
+                    if (settings.CropIsKeyEnabled)
+                        tip += string.Format(LanguageManager.Instance.Text(Phrases.Main_StartupBalloonCrop), settings.CropHotKeyName);
+                    if (settings.FullscreenIsKeyEnabled)
+                        tip += string.Format(LanguageManager.Instance.Text(Phrases.Main_StartupBalloonFull), settings.FullscreenHotKeyName);
+                    trayIcon.ShowBalloon(tip, "Garsatra", null, 5000);
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.WriteExceptionToLog("ApplicationManager.StartTray", ex);
+            }
+        }
 
         /// <summary>
         /// The first-run question, then the start-up registry and update checks.
         /// </summary>
-        partial void StartChecks();
+        private void StartChecks()
+        {
+            try
+            {
+                SettingsManager settings = SettingsManager.Instance;
+                if (settings.NumberOfStarts == 0)
+                {
+                    settings.LaunchAtStartUp = MessageBox.Show(LanguageManager.Instance.Text(Phrases.Main_AskRunAtStartup), "Garsatra",
+                        MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
+                }
+                settings.NumberOfStarts++;
+                settings.Save();
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.WriteExceptionToLog("ApplicationManager.StartChecks", ex);
+            }
+            // Writes or removes the Run entry as LaunchAtStartUp says.
+            new CheckStartupInRegistryCommand().Execute();
+            new UpdateAtStartCommand().Execute();
+        }
 
-        partial void CloseTray();
-
-        // The drop zone and the sign-out report (I), written in ApplicationManager.Account.cs so
-        // that this class builds without them.
-        partial void StartDropzone();
-        partial void ReportLogout();
+        private void CloseTray()
+        {
+            if (trayIcon != null)
+                trayIcon.Dispose();
+        }
     }
 }

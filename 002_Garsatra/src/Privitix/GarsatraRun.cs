@@ -10,7 +10,7 @@ namespace Privitix
     /// The library's entry point, which the launcher finds by name and binds by reflection: it
     /// creates this class, binds NeedShutdown and calls Run once on its UI thread.
     /// </summary>
-    public partial class GarsatraRun
+    public class GarsatraRun
     {
         /// <summary>
         /// The switches that carry a link, and what each hands to the running copy.
@@ -77,9 +77,12 @@ namespace Privitix
         }
 
         /// <summary>
-        /// Creates the hidden main window (GarsatraRun.Window.cs). It stands apart because the
-        /// window is WPF: the rest of this class loads without it.
+        /// Creates the hidden main window, which starts everything else. A method of its own, so
+        /// that Run compiles and runs where the window's WPF assemblies are missing.
         /// </summary>
-        partial void OpenMainWindow();
+        private static void OpenMainWindow()
+        {
+            new MainWindow();
+        }
     }
 }
