@@ -11,6 +11,7 @@ using Garsatra.GoogleAnalytics;
 using Garsatra.Language;
 using Garsatra.Logs;
 using Garsatra.Notifications;
+using Garsatra.Notifications.Net;
 using Garsatra.SystemTools;
 using Garsatra.TrayIcon;
 
@@ -66,7 +67,8 @@ namespace Garsatra
             GoogleAnalyticsProvider.Start();
             MSAnalyticsManager.Instance.Start();
 
-            // Push notifications (J) start here.
+            // Push notifications while signed in; the client follows signing in and out.
+            NetNotificationsManager.Instance.Start();
 
             // The drop zone, last: it shows when IsDropzoneShown, and from then on follows it.
             DropzoneManager.Start();
@@ -75,6 +77,7 @@ namespace Garsatra
         public void shutdown()
         {
             CloseTray();
+            NetNotificationsManager.Instance.Stop();
             GoogleAnalyticsProvider.Stop();
             MSAnalyticsManager.Instance.Stop();
             var handler = NeedShutdown;

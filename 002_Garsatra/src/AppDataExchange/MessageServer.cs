@@ -63,8 +63,7 @@ namespace Garsatra.AppDataExchange
                         new FilesDroppedCommand(new[] { ResponseManager.Read(kind, number) }, point).Execute();
                         break;
                     case ExchangeKind.FromBrowser:
-                        string redirect = ResponseManager.Read(kind, number);
-                        // The social sign-in completion (LoginManager) takes the redirect here.
+                        Login.LoginManager.CompleteFacebookLogin(ResponseManager.Read(kind, number));
                         break;
                 }
             }

@@ -5,9 +5,9 @@ namespace Garsatra.CommonContextMenu
     /// <summary>
     /// Tray "Record desktop": opens the screen recording window.
     /// </summary>
-    public class ScreencastCommand
+    public class ScreencastCommand : TrayCommand
     {
-        public void Execute(object parameter)
+        protected override void Run(object parameter)
         {
             StreamingManager.Instance.ShowStreamWindow();
         }

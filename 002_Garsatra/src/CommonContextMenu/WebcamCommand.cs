@@ -5,9 +5,9 @@ namespace Garsatra.CommonContextMenu
     /// <summary>
     /// Tray "Webcam": opens the webcam snapshot dialog, or brings it to the front.
     /// </summary>
-    public class WebcamCommand
+    public class WebcamCommand : TrayCommand
     {
-        public void Execute(object parameter)
+        protected override void Run(object parameter)
         {
             WebCameraManager.Instance.Start();
         }

@@ -47,7 +47,7 @@ namespace Garsatra.Notifications.Net
 
         void SettingsInstance_PropertyChanged(object sender, PropertyChangedEventArgs ea)
         {
-            if (ea.PropertyName == "Token")
+            if (ea.PropertyName == "Token" || ea.PropertyName == "IsLoggedIn")
             {
                 RestartThreads();
             }
