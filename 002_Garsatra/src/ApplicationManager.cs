@@ -58,6 +58,8 @@ namespace Garsatra
             NotificationManager.Instance.Init();
 
             StartTray();
+            // A trial run of the crop overlays, so that the first region shot opens at once.
+            Screenshot.Crop.CropManager.Instance.InitRun();
             new GarsatraURLScheme(pathToExe).CheckAndCorrect();
             new PrivitixURLScheme(pathToExe).CheckAndCorrect();
             new FacebookLoginURLScheme(pathToExe).CheckAndCorrect();
