@@ -1,7 +1,7 @@
+extern alias Privitix;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -16,6 +16,7 @@ using Garsatra.GoogleAnalytics.NET;
 using Garsatra.Logs;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using LibrarySettings = Privitix::Garsatra.Properties.Settings;
 
 namespace Garsatra.Tests
 {
@@ -30,7 +31,7 @@ namespace Garsatra.Tests
 		{
 			using (var service = new FormListener())
 			{
-				Library.Settings["ServiceAddress"] = service.Address;
+				LibrarySettings.Default.ServiceAddress = service.Address;
 				try
 				{
 					SettingsManager.Instance.AnalyticsLastDate = "";
@@ -61,7 +62,7 @@ namespace Garsatra.Tests
 				}
 				finally
 				{
-					Library.Settings["ServiceAddress"] = "";
+					LibrarySettings.Default.ServiceAddress = "";
 				}
 			}
 		}
@@ -71,7 +72,7 @@ namespace Garsatra.Tests
 		{
 			using (var service = new FormListener())
 			{
-				Library.Settings["ServiceAddress"] = service.Address;
+				LibrarySettings.Default.ServiceAddress = service.Address;
 				try
 				{
 					Func<int> failures = () => Regex.Matches(Logger.Instance.ReadErrors(), "Analytics thread.*InternalServerError").Count;
@@ -90,7 +91,7 @@ namespace Garsatra.Tests
 				}
 				finally
 				{
-					Library.Settings["ServiceAddress"] = "";
+					LibrarySettings.Default.ServiceAddress = "";
 				}
 			}
 		}
@@ -100,14 +101,14 @@ namespace Garsatra.Tests
 		{
 			File.Delete(GaFile);
 			// No address: the provider keeps its do-nothing channel and nothing is kept.
-			Library.Settings["GoogleAnalyticsAddress"] = "";
+			LibrarySettings.Default.GoogleAnalyticsAddress = "";
 			GoogleAnalyticsProvider.Start();
 			GoogleAnalyticsProvider.GoogleAnalytics.AppendToAnalytics("editor", "shadow_to_image", "turn_on");
 			Assert.False(File.Exists(GaFile));
 
 			using (var ga = new FormListener())
 			{
-				Library.Settings["GoogleAnalyticsAddress"] = ga.Address + "collect";
+				LibrarySettings.Default.GoogleAnalyticsAddress = ga.Address + "collect";
 				try
 				{
 					ga.Status = 500;
@@ -138,20 +139,9 @@ namespace Garsatra.Tests
 				}
 				finally
 				{
-					Library.Settings["GoogleAnalyticsAddress"] = "";
+					LibrarySettings.Default.GoogleAnalyticsAddress = "";
 				}
 			}
-		}
-	}
-
-	/// <summary>
-	/// The library's own settings; its Properties.Settings shares the launcher's class name.
-	/// </summary>
-	static class Library
-	{
-		public static ApplicationSettingsBase Settings
-		{
-			get { return (ApplicationSettingsBase)typeof(ApplicationManager).Assembly.GetType("Garsatra.Properties.Settings").GetProperty("Default").GetValue(null); }
 		}
 	}
 

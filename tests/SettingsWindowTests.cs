@@ -12,14 +12,7 @@ namespace Garsatra.Tests
 	/// and the side files that the game-capture program reads.
 	public class SettingsWindowTests
 	{
-		static SettingsWindowTests()
-		{
-			Sandbox.Init();
-			// The machine-wide registry (the file classes) goes to the sandbox too, unless something
-			// has read it before.
-			if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-				Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Sandbox.Root, "registry"));
-		}
+		static SettingsWindowTests() { Sandbox.Init(); }
 
 		static void SetCommand(string key, string command)
 		{

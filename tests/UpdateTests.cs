@@ -19,8 +19,6 @@ namespace Garsatra.Tests
 		static UpdateTests()
 		{
 			Sandbox.Init();
-			if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-				Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Sandbox.Root, "registry"));
 			// .NET Framework 4.6.2 is installed.
 			using (RegistryKey full = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full"))
 				full.SetValue("Release", 394802, RegistryValueKind.DWord);
