@@ -26,12 +26,18 @@ namespace Garsatra.Commands
         BitmapSource picture;
         FileTitle title;
         AreaAdvising advising;
+        PrivitixReader project;
 
-        public EditorOpenCommand(BitmapSource thePicture, FileTitle theTitle, AreaAdvising theAdvising)
+        /// <summary>
+        /// A project read from a file, when given, brings the drawings and the undo history of the
+        /// picture, which is then the project's own.
+        /// </summary>
+        public EditorOpenCommand(BitmapSource thePicture, FileTitle theTitle, AreaAdvising theAdvising, PrivitixReader theProject = null)
         {
             this.picture = thePicture;
             this.title = theTitle;
             this.advising = theAdvising;
+            this.project = theProject;
         }
 
         protected override void ImplementCommand()
@@ -87,7 +93,8 @@ namespace Garsatra.Commands
                     isPNG,
                     inProp,
                     respond, 
-                    advising);
+                    advising,
+                    project);
 
 				// The handle returned by the editor identifies this window when the folder list
 				// arrives later.

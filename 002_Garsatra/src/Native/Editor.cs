@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Media.Imaging;
 using Garsatra.Editor.View;
 using Garsatra.Editor.View.Components;
+using Garsatra.Files;
 
 namespace Garsatra.Native
 {
@@ -18,13 +19,15 @@ namespace Garsatra.Native
 		/// <summary>
 		/// Shows a new editor; called on the main thread. The fonts, the language and the
 		/// close-after-upload choice are the program's own settings here, which the editor reads
-		/// itself, and the responders' answers close it.
+		/// itself, and the responders' answers close it. A project puts its drawings and undo
+		/// history over the picture.
 		/// </summary>
 		public static int ShowEditor(BitmapSource picture, string externalEditorPath, string title, byte[] fontBold, byte[] fontFallback,
-			EditorLanguage language, bool closeAfterUpload, bool isPNG, EditorInputProperties properties, Responders responders, AreaAdvising advising)
+			EditorLanguage language, bool closeAfterUpload, bool isPNG, EditorInputProperties properties, Responders responders, AreaAdvising advising,
+			PrivitixReader project = null)
 		{
 			int handle = ++lastHandle;
-			EditorWindow window = new EditorWindow(handle, picture, title, externalEditorPath, properties, responders);
+			EditorWindow window = new EditorWindow(handle, picture, title, externalEditorPath, properties, responders, project);
 			lock (editors)
 				editors[handle] = window;
 			window.Closed += delegate { lock (editors) editors.Remove(handle); };

@@ -41,7 +41,8 @@ namespace Garsatra.Editor.View
         private DrawingWindow drawingWindow;
         private bool closedByEditor;
 
-        public EditorWindow(int theHandle, BitmapSource thePicture, string title, string externalEditorPath, EditorInputProperties theProperties, Responders theResponders)
+        public EditorWindow(int theHandle, BitmapSource thePicture, string title, string externalEditorPath, EditorInputProperties theProperties, Responders theResponders,
+            PrivitixReader project)
         {
             handle = theHandle;
             properties = theProperties;
@@ -73,6 +74,10 @@ namespace Garsatra.Editor.View
                 btnExternal.Visibility = Visibility.Collapsed;
 
             Load(thePicture);
+            // The project's drawings and history go over its own picture, as WriteProject stored
+            // them.
+            if (project != null)
+                controller.ReadFromFile(project);
             AnalyticsCollector.EditorOpen("EditorWindow");
         }
 
