@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using Garsatra.AppSettings;
-using Garsatra.Commands;
-using Garsatra.Files;
 using Garsatra.Logs;
 
 namespace Garsatra.Server
@@ -12,7 +10,7 @@ namespace Garsatra.Server
 	/// Uploads into FTP_folder on the FTP server of the settings; the link is FTP_baseURL plus the
 	/// file name.
 	/// </summary>
-	public class FTPUploader : Uploader
+	public class FTPUploader : FolderUploader
 	{
 		private const int Timeout = 60000;
 
@@ -38,57 +36,12 @@ namespace Garsatra.Server
 		}
 		#endregion
 
-		#region Send
-		public ImplementResult Send(byte[] pngbuffer, FileTitle thetitle, string extension, string formatToSend, bool fromEditor, string folderid, out int errorcode, out string url, out bool allowmodify)
+		protected override string BaseUrl
 		{
-			var result = ImplementResult.Fail;
-			errorcode = 0;
-			allowmodify = false;
-			url = null;
-			try
-			{
-				var filename = PrepareFileName(thetitle.ToFileName());
-				using (var stream = new MemoryStream(pngbuffer))
-				{
-					Upload(stream, filename + "." + extension);
-				}
-				url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.FTP_baseURL, filename, extension);
-				result = ImplementResult.Success;
-				AddPictureToLatest(thetitle.ToPureNameWithoutDate(), pngbuffer, extension, url);
-			}
-			catch (Exception ex)
-			{
-				Logger.Instance.WriteExceptionToLog("FTPUploader.Send", ex);
-			}
-			return result;
+			get { return SettingsManager.Instance.FTP_baseURL; }
 		}
-		#endregion
 
-		#region SendFile
-		public ImplementResult SendFile(string filePath, string fileName, string folderId, out string url)
-		{
-			var result = ImplementResult.Fail;
-			url = null;
-			try
-			{
-				var filename = PrepareFileName(Path.GetFileName(fileName));
-				using (var stream = File.OpenRead(filePath))
-				{
-					Upload(stream, filename);
-				}
-				url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.FTP_baseURL, filename);
-				result = ImplementResult.Success;
-				AddFileToLatest(fileName, url);
-			}
-			catch (Exception ex)
-			{
-				Logger.Instance.WriteExceptionToLog("FTPUploader.SendFile", ex);
-			}
-			return result;
-		}
-		#endregion
-
-		private static void Upload(Stream data, string fileName)
+		protected override void Upload(Stream data, string fileName)
 		{
 			var request = CreateRequest(FolderAddress() + "/" + Uri.EscapeDataString(fileName), WebRequestMethods.Ftp.UploadFile);
 			request.ContentLength = data.Length;
@@ -129,21 +82,6 @@ namespace Garsatra.Server
 			// An HTTP proxy cannot carry FTP uploads.
 			request.Proxy = null;
 			return request;
-		}
-
-		private static string PrepareFileName(string title)
-		{
-			return NameTranslator.ReplaceSpacesWithDashes(NameTranslator.Translit(title));
-		}
-
-		private static void AddPictureToLatest(string title, byte[] picture, string extension, string url)
-		{
-			new AddPictureToLatestCommand(title, DateTime.Now, picture, extension, url).Execute();
-		}
-
-		private static void AddFileToLatest(string title, string url)
-		{
-			new AddFileToLatestCommand(title, DateTime.Now, url).Execute();
 		}
 	}
 }

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using Garsatra.AppSettings;
-using Garsatra.Commands;
-using Garsatra.Files;
 using Garsatra.Logs;
 using Garsatra.Transport;
 
@@ -13,7 +11,7 @@ namespace Garsatra.Server
 	/// Uploads into WebDAV_folder on the WebDAV server of the settings with PUT; the link is
 	/// WebDAV_baseURL plus the file name.
 	/// </summary>
-	public class WebDAVUploader : Uploader
+	public class WebDAVUploader : FolderUploader
 	{
 		private const int Timeout = 60000;
 
@@ -40,60 +38,15 @@ namespace Garsatra.Server
 		}
 		#endregion
 
-		#region Send
-		public ImplementResult Send(byte[] pngbuffer, FileTitle thetitle, string extension, string formatToSend, bool fromEditor, string folderid, out int errorcode, out string url, out bool allowmodify)
+		protected override string BaseUrl
 		{
-			var result = ImplementResult.Fail;
-			errorcode = 0;
-			allowmodify = false;
-			url = null;
-			try
-			{
-				var filename = PrepareFileName(thetitle.ToFileName());
-				using (var stream = new MemoryStream(pngbuffer))
-				{
-					Upload(stream, filename + "." + extension, Mimes.GetMimeType(extension));
-				}
-				url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.WebDAV_baseURL, filename, extension);
-				result = ImplementResult.Success;
-				AddPictureToLatest(thetitle.ToPureNameWithoutDate(), pngbuffer, extension, url);
-			}
-			catch (Exception ex)
-			{
-				Logger.Instance.WriteExceptionToLog("WebDAVUploader.Send", ex);
-			}
-			return result;
+			get { return SettingsManager.Instance.WebDAV_baseURL; }
 		}
-		#endregion
 
-		#region SendFile
-		public ImplementResult SendFile(string filePath, string fileName, string folderId, out string url)
-		{
-			var result = ImplementResult.Fail;
-			url = null;
-			try
-			{
-				var filename = PrepareFileName(Path.GetFileName(fileName));
-				using (var stream = File.OpenRead(filePath))
-				{
-					Upload(stream, filename, Mimes.GetMimeType(Path.GetExtension(filename).TrimStart('.')));
-				}
-				url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.WebDAV_baseURL, filename);
-				result = ImplementResult.Success;
-				AddFileToLatest(fileName, url);
-			}
-			catch (Exception ex)
-			{
-				Logger.Instance.WriteExceptionToLog("WebDAVUploader.SendFile", ex);
-			}
-			return result;
-		}
-		#endregion
-
-		private static void Upload(Stream data, string fileName, string contentType)
+		protected override void Upload(Stream data, string fileName)
 		{
 			var request = CreateRequest(FolderAddress() + "/" + Uri.EscapeDataString(fileName), "PUT");
-			request.ContentType = contentType;
+			request.ContentType = Mimes.GetMimeType(Path.GetExtension(fileName).TrimStart('.'));
 			request.ContentLength = data.Length;
 			using (var requestStream = request.GetRequestStream())
 			{
@@ -127,21 +80,6 @@ namespace Garsatra.Server
 			request.Timeout = Timeout;
 			new StandardHttpSettings().ApplySettings(address, ref request);
 			return request;
-		}
-
-		private static string PrepareFileName(string title)
-		{
-			return NameTranslator.ReplaceSpacesWithDashes(NameTranslator.Translit(title));
-		}
-
-		private static void AddPictureToLatest(string title, byte[] picture, string extension, string url)
-		{
-			new AddPictureToLatestCommand(title, DateTime.Now, picture, extension, url).Execute();
-		}
-
-		private static void AddFileToLatest(string title, string url)
-		{
-			new AddFileToLatestCommand(title, DateTime.Now, url).Execute();
 		}
 	}
 }
