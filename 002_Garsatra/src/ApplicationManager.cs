@@ -125,11 +125,13 @@ namespace Garsatra
         /// </summary>
         public static void ActionCrop_Key()
         {
+            AnalyticsCollector.EventCroppedHotkeyActivated("ApplicationManager.ActionCrop_Key");
             new ProcessBitmapDecorator(new CropShotCommand(false)).Execute();
         }
 
         public static void ActionFullscreen_Key()
         {
+            AnalyticsCollector.EventFullscreenHotkeyActivated("ApplicationManager.ActionFullscreen_Key");
             new ProcessBitmapDecorator(new FullShotCommand()).Execute();
         }
 

@@ -7,7 +7,7 @@ namespace Garsatra.CommonContextMenu
 	{
 		protected override void Run(object parameter)
 		{
-			ApplicationManager.ActionCrop_Key();
+			new Commands.ProcessBitmapDecorator(new Commands.CropShotCommand(false)).Execute();
 		}
 	}
 }

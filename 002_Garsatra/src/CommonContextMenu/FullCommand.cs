@@ -7,7 +7,7 @@ namespace Garsatra.CommonContextMenu
 	{
 		protected override void Run(object parameter)
 		{
-			ApplicationManager.ActionFullscreen_Key();
+			new Commands.ProcessBitmapDecorator(new Commands.FullShotCommand()).Execute();
 		}
 	}
 }

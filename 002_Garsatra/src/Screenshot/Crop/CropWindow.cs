@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Garsatra.Analytics;
 using Garsatra.AppSettings;
 using Garsatra.Logs;
 using Garsatra.Measure;
@@ -194,7 +195,10 @@ namespace Garsatra.Screenshot.Crop
 			e.Handled = true;
 			Key key = e.Key == Key.System ? e.SystemKey : e.Key;
 			if (key == Key.Escape)
+			{
+				AnalyticsCollector.EventCropCloseHotkeyActivated("CropWindow.OnKeyDown");
 				cancellable.CancelSelecting();
+			}
 			else if (isFrozen)
 				return;
 			else if ((key == Key.LeftShift || key == Key.RightShift) && !e.IsRepeat)
@@ -226,6 +230,7 @@ namespace Garsatra.Screenshot.Crop
 			try
 			{
 				Clipboard.SetText(ColorText(MagnifierImage.Instance.CenterColor));
+				AnalyticsCollector.EventColorCopyHotkeyActivated("CropWindow.CopyColor");
 			}
 			catch (Exception ex)
 			{
