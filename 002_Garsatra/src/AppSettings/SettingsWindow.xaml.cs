@@ -262,6 +262,7 @@ namespace Garsatra.AppSettings
             StopAssignKey();
             ForceCloseEditing();
             SettingsManager.Instance.Save();
+            Analytics.AnalyticsCollector.FlushSettings("SettingsWindow.Window_Closing");
         }
 
         private void ForceCloseEditing()

@@ -117,6 +117,7 @@ namespace Garsatra.Commands
 
 			// Both full-shot commands pass the same arguments to MakeMultipleShot.
 			System.Windows.Media.Imaging.BitmapSource img = ScreenshotMaker.MakeMultipleShot(0, true);
+			Analytics.AnalyticsCollector.FullscreenShot("FullShot10Command.Screenshot", img.PixelWidth, img.PixelHeight);
 			var title = NameFormatter.FormatFileName(NativeHelper.GetForegroundWindowTitle(), NativeHelper.GetCenterWindowTitle());
 			var advice = new AreaAdvising();
 			RaiseCommandFinished(new ScreenshotFinishedEventArgs(img, title, advice));

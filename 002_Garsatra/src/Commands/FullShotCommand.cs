@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using Garsatra.Screenshot;
 using System.Windows.Media.Imaging;
+using Garsatra.Analytics;
 using Garsatra.AppSettings;
 using Garsatra.Files;
 using Garsatra.Logs;
@@ -22,6 +23,7 @@ namespace Garsatra.Commands
 			try
 			{
 				BitmapSource img = ScreenshotMaker.MakeMultipleShot(0, true);
+				AnalyticsCollector.FullscreenShot("FullShotCommand.ImplementCommand", img.PixelWidth, img.PixelHeight);
 				var title = NameFormatter.FormatFileName(NativeHelper.GetForegroundWindowTitle(), NativeHelper.GetCenterWindowTitle());
 				var advice = new AreaAdvising();
 				RaiseCommandFinished(new ScreenshotFinishedEventArgs(img, title, advice));

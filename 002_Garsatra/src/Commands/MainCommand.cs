@@ -37,6 +37,7 @@ namespace Garsatra.Commands
 			else
 			{
 				Logger.Instance.WriteMessageToLog("MainCommand.Execute", "(SERIOUS ERROR) No pointer to main window. Execution denied");
+				Analytics.AnalyticsCollector.ImportantException("MainCommand.Execute", "No pointer to main window. Execution denied");
 			}
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Media.Imaging;
+using Garsatra.Analytics;
 using Garsatra.AppSettings;
 using Garsatra.Files;
 using Garsatra.Logs;
@@ -39,6 +40,7 @@ namespace Garsatra.Commands
 			{
 				isSuccessful = SaveInDefaultFolder();
 			}
+			Boolean savedByDefault = isSuccessful;
 
 			while (!isSuccessful && canContinue)
 			{
@@ -53,6 +55,8 @@ namespace Garsatra.Commands
 				}
 			}
 
+			if (isSuccessful)
+				AnalyticsCollector.ImageSavedInFile("SaveCommand.DoSave", savedByDefault, fromEditor);
 			return isSuccessful;
 		}
 

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Garsatra.Analytics;
 using Garsatra.Language;
 
 namespace Garsatra.Login
@@ -85,9 +86,15 @@ namespace Garsatra.Login
             this.lblCreateAccountPressed = false;
         }
 
+        /// <summary>
+        /// Set when the window closes to go on with a sign-in; any other close is counted as
+        /// giving up.
+        /// </summary>
+        private bool closedToSignIn;
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            
+            if (!closedToSignIn)
+                AnalyticsCollector.AuthWindowManuallyClosed("MLoginWindow.Window_Closing");
         }
 
         /// <summary>
@@ -116,6 +123,7 @@ namespace Garsatra.Login
             {
                 // The window is closed before the social sign-in starts, so it must not be touched
                 // afterwards.
+                closedToSignIn = true;
                 this.Close();
                 LoginManager.FacebookLogin();
             }
@@ -139,6 +147,7 @@ namespace Garsatra.Login
         /// </summary>
         private void APILoginSuccess(string token, string uname, string userid)
         {
+            closedToSignIn = true;
             this.Close();
             LoginManager.ActionLoginSuccess(token, uname, userid);
         }
