@@ -271,6 +271,7 @@ namespace Garsatra.VideoShare
             {
                 File.Copy(this.FileName, dialog.FileName, true);
                 GoogleAnalyticsProvider.GoogleAnalytics.AppendToAnalytics("video_player", "save_button", "click");
+                Analytics.AnalyticsCollector.VideoLocallySaved();
                 try
                 {
                     File.Delete(this.FileName);

@@ -61,6 +61,7 @@ namespace Garsatra.VideoShare
                 {
                     File.Copy(fileName, dialog.FileName, true);
                     GoogleAnalyticsProvider.GoogleAnalytics.AppendToAnalytics("video_player", "save_button", "click");
+                    Analytics.AnalyticsCollector.VideoLocallySaved();
                     try
                     {
                         File.Delete(fileName);

@@ -173,6 +173,7 @@ namespace Garsatra.Webcam
         }
         protected virtual void RetryHandler()
         {
+            Analytics.AnalyticsCollector.WebcamPhotoCancel();
             lock (changeLockMarker)
             {
                 ChangeState(PreviewState);
@@ -187,6 +188,7 @@ namespace Garsatra.Webcam
         }
         protected virtual void PictureAcceptedHandler(MImage image, FileTitle title)
         {
+            Analytics.AnalyticsCollector.WebcamPhotoAccepted();
             ui.Close();
             lock (changeLockMarker)
             {

@@ -840,6 +840,7 @@ namespace Garsatra.Streaming.UI
             if (IsRecording)
             {
                 recTimer.Start();
+                Analytics.AnalyticsCollector.RecordStart();
             }
             else
             {
@@ -873,6 +874,7 @@ namespace Garsatra.Streaming.UI
             // film, the facade is disposed here.
             if (hasFilm)
             {
+                Analytics.AnalyticsCollector.RecordFinished((uint)recSeconds);
                 var ppVideo = new ProcessVideoCommand(recFacade);
 
                 recFacade = null;

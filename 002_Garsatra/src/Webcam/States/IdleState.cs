@@ -1,7 +1,8 @@
 namespace Garsatra.Webcam.States
 {
     /// <summary>
-    /// Starting state. Leaving it builds the UI, which is why Enter only unsubscribes.
+    /// Starting state. Leaving it builds the UI, which is why Enter only unsubscribes; the two
+    /// report the dialog's opening and closing.
     /// </summary>
     class IdleState : IWebcamState
     {
@@ -14,6 +15,7 @@ namespace Garsatra.Webcam.States
 
         public void Enter()
         {
+            Analytics.AnalyticsCollector.WebcamClose();
             context.UnsubscribeFromUI();
         }
 
@@ -22,6 +24,7 @@ namespace Garsatra.Webcam.States
         /// </summary>
         public void Exit()
         {
+            Analytics.AnalyticsCollector.WebcamOpen();
             context.CreateUI();
             context.SubscribeToUI();
             context.ui.Open();
