@@ -1,9 +1,11 @@
+extern alias Privitix;
 using System.Linq;
 using Garsatra.Analytics;
 using Garsatra.CommonContextMenu;
 using Garsatra.Webcam;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using LibrarySettings = Privitix::Garsatra.Properties.Settings;
 
 namespace Garsatra.Tests
 {
@@ -20,7 +22,7 @@ namespace Garsatra.Tests
 			manager.ChangeState(manager.IdleState);
 			using (var service = new FormListener())
 			{
-				Library.Settings["ServiceAddress"] = service.Address;
+				LibrarySettings.Default.ServiceAddress = service.Address;
 				try
 				{
 					new WebcamCommand().Execute(null);
@@ -32,7 +34,7 @@ namespace Garsatra.Tests
 				}
 				finally
 				{
-					Library.Settings["ServiceAddress"] = "";
+					LibrarySettings.Default.ServiceAddress = "";
 				}
 			}
 		}
