@@ -722,8 +722,8 @@ namespace Garsatra.Streaming.UI
             {
                 recTimer.Stop();
                 RecordTime = "00:00:00";
-                IsRecording = false;
                 Close();
+                IsRecording = false;
                 recOperationLock = true;
             }
         }
