@@ -32,21 +32,23 @@ namespace Garsatra.Server
 		{
 			var result = false;
 			checkevent = new ManualResetEvent(false);
-			var keyFile = SetKeyFile();
-			using (var sftpclient = SetupSFTP(keyFile))
+			PrivateKeyFile keyFile = null;
+			try
 			{
-				try
+				// A missing user or host, or an unreadable key, throws here: the test fails.
+				keyFile = SetKeyFile();
+				using (var sftpclient = SetupSFTP(keyFile))
 				{
 					sftpclient.Connect();
 						sftpclient.ListDirectory(SettingsManager.Instance.SFTP_folder);
 					sftpclient.Disconnect();
 					result = true;
 				}
-				catch (Exception ex)
-				{
-					Logger.Instance.WriteExceptionToLog("SFTPUploader", ex);
-					result = false;
-				}
+			}
+			catch (Exception ex)
+			{
+				Logger.Instance.WriteExceptionToLog("SFTPUploader", ex);
+				result = false;
 			}
 			// The key file is disposed only after the client, because the client was built from
 			// it.
