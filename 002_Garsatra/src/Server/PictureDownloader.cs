@@ -107,6 +107,8 @@ namespace Garsatra.Server
                     img.CacheOption = BitmapCacheOption.OnLoad;
                     img.StreamSource = ms;
                     img.EndInit();
+                    // Frozen, so the editor can show it on the UI thread.
+                    img.Freeze();
                 }
                 resp.Close();
 
