@@ -212,7 +212,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
                 height = originalHeight;
             }
 
-            BlurBitmapEffect blurRedEffect = new BlurBitmapEffect();
+            BlurEffect blurRedEffect = new BlurEffect();
 
             // Set the Radius of the blur
             blurRedEffect.Radius = 5;
@@ -222,19 +222,19 @@ namespace Garsatra.Editor.View.ProjectorComponents
 
             // Create a container for the effect
             DrawingVisual dv = new DrawingVisual();
+            // The blur goes on twice: on the drawing and on the visual that holds it (a pushed
+            // BitmapEffect is ignored since WPF 4).
+            dv.Effect = blurRedEffect;
+            ContainerVisual blurredTwice = new ContainerVisual();
+            blurredTwice.Children.Add(dv);
+            blurredTwice.Effect = blurRedEffect;
 
             // Render the text and graphics
             using (DrawingContext dc = dv.RenderOpen())
             {
-                // The same blur effect is pushed twice and popped twice, so pushes and pops must
-                // stay paired.
-                dc.PushEffect(blurRedEffect, null);
-                dc.PushEffect(blurRedEffect, null);
                 backStage.DrawStage(dc, width, height);
                 // The index goes on to the drawing stage; DrawVisibleScene passes -1 here.
                 drawingStage.DrawStage(dc, index);
-                dc.Pop();
-                dc.Pop();
             }
 
             // Create a bitmap
@@ -245,7 +245,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
                 96d,
                 PixelFormats.Pbgra32);
 
-            (source as RenderTargetBitmap).Render(dv);
+            (source as RenderTargetBitmap).Render(blurredTwice);
             dv = null;
         }
 
