@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
+using System.Windows.Media.Imaging;
 
 namespace Garsatra.Editor.View.ProjectorComponents
 {
@@ -39,28 +40,32 @@ namespace Garsatra.Editor.View.ProjectorComponents
             // glow around the full rectangle, avoiding a zero or negative size.
             if (newNettoWidth > 0 && newNettoHeight > 0)
             {
-                OuterGlowBitmapEffect glow_1 = new OuterGlowBitmapEffect();
-                glow_1.GlowColor = Color.FromArgb(255, 50, 50, 50);
-                glow_1.GlowSize = 18;
-                glow_1.Opacity = 0.5;
-                dc.PushEffect(glow_1, null);
-                dc.DrawRectangle(fakeRectBrush, null,
-                    new Rect(xoffset + smallLeftOffset, yoffset + smallTopOffset, newNettoWidth, newNettoHeight));
-                // Pop must pair with PushEffect, or the glow would apply to everything drawn later
-                // on the context.
-                dc.Pop();
+                DrawGlow(dc, new Rect(xoffset + smallLeftOffset, yoffset + smallTopOffset, newNettoWidth, newNettoHeight), 18, 0.5);
             }
             else
             {
-                OuterGlowBitmapEffect glow_1 = new OuterGlowBitmapEffect();
-                glow_1.GlowColor = Color.FromArgb(255, 50, 50, 50);
-                glow_1.GlowSize = 10;
-                glow_1.Opacity = 0.4;
-                dc.PushEffect(glow_1, null);
-                dc.DrawRectangle(fakeRectBrush, null,
-                    new Rect(xoffset, yoffset, pictureWidth, pictureHeight));
-                dc.Pop();
+                DrawGlow(dc, new Rect(xoffset, yoffset, pictureWidth, pictureHeight), 10, 0.4);
             }
+        }
+
+        /// <summary>
+        /// A dark glow of the given size around rect, under the white rectangle itself. A pushed
+        /// BitmapEffect no longer renders since WPF 4, so the glow is a blurred rectangle drawn as
+        /// an image.
+        /// </summary>
+        private static void DrawGlow(DrawingContext dc, Rect rect, double glowSize, double opacity)
+        {
+            DrawingVisual glow = new DrawingVisual();
+            glow.Effect = new BlurEffect { Radius = glowSize };
+            using (DrawingContext glowContext = glow.RenderOpen())
+            {
+                glowContext.DrawRectangle(new SolidColorBrush(Color.FromArgb((byte)(255 * opacity), 50, 50, 50)), null,
+                    new Rect(glowSize, glowSize, rect.Width, rect.Height));
+            }
+            var image = new RenderTargetBitmap((int)(rect.Width + 2 * glowSize), (int)(rect.Height + 2 * glowSize), 96d, 96d, PixelFormats.Pbgra32);
+            image.Render(glow);
+            dc.DrawImage(image, new Rect(rect.X - glowSize, rect.Y - glowSize, image.Width, image.Height));
+            dc.DrawRectangle(fakeRectBrush, null, rect);
         }
     }
 }
