@@ -12,12 +12,8 @@ namespace Garsatra.Editor.Shapes
   /// A straight line from the point where the drag started to where it ends. With Shift held
   /// the direction snaps to steps of 45 degrees. Each end has a handle.
   /// </summary>
-  public class Line : Shape
+  public class Line : TwoPointShape
   {
-    protected Point realStart;
-    protected Point realEnd;
-    private Point lastPosition;
-
     public Line(ShapeParameters pars, double scale, double scaleX, double scaleY, uint shapeid)
       : base(pars, scale, scaleX, scaleY, shapeid)
     {
@@ -54,11 +50,10 @@ namespace Garsatra.Editor.Shapes
       return realStart + new Vector(Math.Cos(angle), Math.Sin(angle)) * v.Length;
     }
 
-    private void Changed()
+    protected override void Changed()
     {
       PointsChanged();
-      Redraw();
-      PlaceMarkers();
+      base.Changed();
     }
 
     #region input
@@ -76,22 +71,9 @@ namespace Garsatra.Editor.Shapes
       realEnd = CorrectEnd(position);
       Changed();
     }
-
-    public override void ForceModificationCheck(ModifierKeys mods)
-    {
-      DragMove(lastPosition, mods);
-    }
     #endregion
 
     #region move and geometry
-    public override void ApplyRealOffset(double realXoffset, double realYoffset)
-    {
-      Vector offset = new Vector(realXoffset, realYoffset);
-      realStart += offset;
-      realEnd += offset;
-      Changed();
-    }
-
     public override ShapeGeometry CreateShapeGeometry()
     {
       return new Files.LineGeometry() { startPoint = realStart, endPoint = realEnd };
@@ -126,28 +108,9 @@ namespace Garsatra.Editor.Shapes
       return new System.Windows.Media.LineGeometry(ToDrawing(realStart), ToDrawing(realEnd));
     }
 
-    #region file
-    /// <summary>
-    /// The element name under which the shape is saved.
-    /// </summary>
-    protected virtual string XMLName
+    protected override string XMLName
     {
       get { return "Line"; }
     }
-
-    protected override bool StartWriteSelfToXML(PrivitixWriter writer, ulong zorder, ulong? siblingZorder)
-    {
-      writer.StartWriteShape(XMLName, zorder, id);
-      writer.WritePoint("Start", realStart);
-      writer.WritePoint("End", realEnd);
-      return true;
-    }
-
-    public override void ReadStateFromXML(ShapeHolder holder)
-    {
-      realStart = holder.GetPoint("Start");
-      realEnd = holder.GetPoint("End");
-    }
-    #endregion
   }
 }

@@ -12,12 +12,8 @@ namespace Garsatra.Editor.Shapes
   /// A rectangle between the point where the drag started and where it ends; with Shift held it
   /// is a square. Each corner has a handle.
   /// </summary>
-  public class Rectangle : Shape
+  public class Rectangle : TwoPointShape
   {
-    protected Point realStart;
-    protected Point realEnd;
-    private Point lastPosition;
-
     public Rectangle(ShapeParameters pars, double scale, double scaleX, double scaleY, uint shapeid)
       : base(pars, scale, scaleX, scaleY, shapeid)
     {
@@ -32,12 +28,6 @@ namespace Garsatra.Editor.Shapes
     public override string ToString()
     {
       return "rectangle";
-    }
-
-    protected void Changed()
-    {
-      Redraw();
-      PlaceMarkers();
     }
 
     #region input
@@ -63,22 +53,9 @@ namespace Garsatra.Editor.Shapes
       realEnd = position;
       Changed();
     }
-
-    public override void ForceModificationCheck(ModifierKeys mods)
-    {
-      DragMove(lastPosition, mods);
-    }
     #endregion
 
     #region move and geometry
-    public override void ApplyRealOffset(double realXoffset, double realYoffset)
-    {
-      Vector offset = new Vector(realXoffset, realYoffset);
-      realStart += offset;
-      realEnd += offset;
-      Changed();
-    }
-
     public override ShapeGeometry CreateShapeGeometry()
     {
       return new Files.RectangleGeometry() { NW = realStart, SE = realEnd };
@@ -120,28 +97,9 @@ namespace Garsatra.Editor.Shapes
       return new System.Windows.Media.RectangleGeometry(new Rect(ToDrawing(realStart), ToDrawing(realEnd)));
     }
 
-    #region file
-    /// <summary>
-    /// The element name under which the shape is saved.
-    /// </summary>
-    protected virtual string XMLName
+    protected override string XMLName
     {
       get { return "Rect"; }
     }
-
-    protected override bool StartWriteSelfToXML(PrivitixWriter writer, ulong zorder, ulong? siblingZorder)
-    {
-      writer.StartWriteShape(XMLName, zorder, id);
-      writer.WritePoint("Start", realStart);
-      writer.WritePoint("End", realEnd);
-      return true;
-    }
-
-    public override void ReadStateFromXML(ShapeHolder holder)
-    {
-      realStart = holder.GetPoint("Start");
-      realEnd = holder.GetPoint("End");
-    }
-    #endregion
   }
 }
