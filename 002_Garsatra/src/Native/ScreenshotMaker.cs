@@ -34,8 +34,8 @@ namespace Garsatra.Native
 			{
 				using (Graphics graphics = Graphics.FromImage(bitmap))
 				{
-					// CaptureBlt takes in layered windows too, such as menus and tooltips.
-					graphics.CopyFromScreen(area.Left, area.Top, 0, 0, area.Size, CopyPixelOperation.SourceCopy | CopyPixelOperation.CaptureBlt);
+					// CopyFromScreen takes a single CopyPixelOperation; a combination is refused.
+					graphics.CopyFromScreen(area.Left, area.Top, 0, 0, area.Size, CopyPixelOperation.SourceCopy);
 					if (withCursor)
 						NativeHelper.DrawCursor(graphics, area.Left, area.Top);
 				}
