@@ -187,6 +187,7 @@ namespace Garsatra.Tests
 			Assert.Equal("Snimok-ekrana-#1", name);
 			Assert.Equal("/upload/Snimok-ekrana-#1.png", UploadFormatter.FormatSFTPPath("/upload/", name, "png"));
 			Assert.Equal("https://files.example/shots/Snimok-ekrana-%231.png", UploadFormatter.FormatBaseUrl("https://files.example/shots", name, "png"));
+			Assert.Equal("https://cdn.example/uploads/Snimok-ekrana-%231.png", UploadFormatter.FormatBaseUrl("https://cdn.example", "uploads/" + name, "png"));
 			Assert.Equal("files.example", UploadFormatter.PrepareSFTPHostName("sftp://files.example/home"));
 		}
 	}

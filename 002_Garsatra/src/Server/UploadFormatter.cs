@@ -17,11 +17,12 @@ namespace Garsatra.Server
 		}
 
 		/// <summary>
-		/// The base URL, one "/", and the name with its extension, escaped for a link.
+		/// The base URL, one "/", and the name with its extension, escaped for a link segment by
+		/// segment, so that a folder in the name keeps its "/".
 		/// </summary>
 		public static string FormatBaseUrl(string baseUrl, string fileName, string extension = null)
 		{
-			return Join(baseUrl, Uri.EscapeDataString(WithExtension(fileName, extension)));
+			return Join(baseUrl, string.Join("/", Array.ConvertAll(WithExtension(fileName, extension).Split('/'), Uri.EscapeDataString)));
 		}
 
 		/// <summary>
