@@ -105,6 +105,8 @@ namespace Garsatra.Tests
 
 			var folders = answer.GetItemWithParsing<List<Dictionary<string, object>>>("folders");
 			Assert.Contains(folders, f => f["id"].ToString() == id && f["title"].ToString() == "Holidays");
+			Assert.False(folders[0].ContainsKey("title"));
+			Assert.True(new ImageUploadRequest().Send("Shot", folders[0]["id"].ToString(), "image/png", "png", 1, 1, new byte[] { 7 }, null).IsSucceded);
 		}
 
 		[Fact]

@@ -1,5 +1,6 @@
 // A stand-in for the account service, which cannot be had: an HTTP server on 127.0.0.1 that keeps
-// users, tokens, folders, uploaded files, short links, inbox messages, feedback and statistics in
+// users, tokens, folders (each account has an untitled default folder from its creation, listed
+// first), uploaded files, short links, inbox messages, feedback and statistics in
 // memory, for every endpoint the program's request classes call. Facebook sign-in is a plain
 // stand-in: any code signs in the account named after it.
 using System;
@@ -118,13 +119,15 @@ namespace Garsatra.Stubs
 
         #region Accounts and their data
         /// <summary>
-        /// Adds an account that can sign in with this e-mail and password; returns its id.
+        /// Adds an account that can sign in with this e-mail and password, with its default folder
+        /// (a folder without a title); returns its id.
         /// </summary>
         public string AddUser(string mail, string password, string name = null)
         {
             lock (sync)
             {
                 var user = new User { Id = NextId(), Mail = mail, Password = password, Name = name ?? mail.Split('@')[0] };
+                user.Folders[NextId()] = null;
                 users[mail] = user;
                 return user.Id;
             }
@@ -294,7 +297,8 @@ namespace Garsatra.Stubs
                             AddUser(mail, Guid.NewGuid().ToString(), "Facebook user");
                         return SignIn(users[mail]);
                     case "folder/list":
-                        return Ok("folders", UserOf(form).Folders.Select(f => new Dictionary<string, string> { { "id", f.Key }, { "title", f.Value } }).ToList());
+                        return Ok("folders", UserOf(form).Folders.Select(f => f.Value == null ? new Dictionary<string, string> { { "id", f.Key } }
+                                                                                              : new Dictionary<string, string> { { "id", f.Key }, { "title", f.Value } }).ToList());
                     case "rpc/login/token/generate_code":
                         string code = NewSecret();
                         codes[code] = UserOf(form);
