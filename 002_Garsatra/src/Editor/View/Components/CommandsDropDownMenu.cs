@@ -30,27 +30,6 @@ namespace Garsatra.Editor.View.Components
             stack.Children.Add(new CommandItem(text, action));
         }
 
-        protected override void OnMouseEnter(System.Windows.Input.MouseEventArgs e)
-        {
-            base.OnMouseEnter(e);
-            wasOverIt = true;
-        }
-
-        protected override void OnMouseMove(System.Windows.Input.MouseEventArgs e)
-        {
-            base.OnMouseMove(e);
-            Bright();
-        }
-
-        protected override void OnMouseLeave(System.Windows.Input.MouseEventArgs e)
-        {
-            base.OnMouseLeave(e);
-            if (wasOverIt)
-            {
-                animationTimer.Start();
-            }
-        }
-
         private class CommandItem : DropDownItem
         {
             private Action action;

@@ -47,29 +47,5 @@ namespace Garsatra.Editor.View.Components
             var item = new OpenWithMenuItem(info, index, run);
             stack.Children.Add(item);
         }
-
-        protected override void OnMouseEnter(System.Windows.Input.MouseEventArgs e)
-        {
-            base.OnMouseEnter(e);
-            // Records that the pointer has entered, so leaving starts the closing animation only
-            // after the menu has been hovered.
-            wasOverIt = true;
-        }
-
-        protected override void OnMouseMove(System.Windows.Input.MouseEventArgs e)
-        {
-            base.OnMouseMove(e);
-            Bright();
-        }
-
-        protected override void OnMouseLeave(System.Windows.Input.MouseEventArgs e)
-        {
-            base.OnMouseLeave(e);
-
-            if (wasOverIt)
-            {
-                animationTimer.Start();
-            }
-        }
     }
 }
