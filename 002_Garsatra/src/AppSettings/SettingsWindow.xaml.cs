@@ -455,7 +455,11 @@ namespace Garsatra.AppSettings
                 // capture, so modifier-only releases are ignored and the window keeps waiting for
                 // a real key.
                 if (disabledKeys.Contains(newKey))
+                {
+                    if (newKey == Key.LWin || newKey == Key.RWin)
+                        isWinPressed = false;
                     return;
+                }
 
                 string keyName = KeyManager.GetKeyName(newKey, modifiers);
                 uint k = (uint)KeyInterop.VirtualKeyFromKey(newKey);
