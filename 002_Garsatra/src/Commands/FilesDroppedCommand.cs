@@ -231,7 +231,14 @@ namespace Garsatra.Commands
 		{
 			ThreadPool.QueueUserWorkItem((obj) =>
 			{
-				CreateFile();
+				try
+				{
+					CreateFile();
+				}
+				catch (Exception ex)
+				{
+					Logger.Instance.WriteExceptionToLog("FilesDroppedCommand.AsyncPrepareFile", ex);
+				}
 			});
 		}
 
@@ -265,8 +272,8 @@ namespace Garsatra.Commands
 			{
 				string path = filePaths[0];
 
-				// File.GetAttributes throws if the path does not exist. On this worker thread
-				// nothing catches it, so fileReady is never set.
+				// File.GetAttributes throws if the path does not exist. The worker only logs it,
+				// so fileReady is never set.
 				if ((File.GetAttributes(path) & FileAttributes.Directory) == FileAttributes.Directory)
 				{
 					filePath = CreateSingleDirArchive(path);
