@@ -729,6 +729,7 @@ namespace Garsatra.Editor.Controller
 			catch (Exception e)
 			{
 				Logger.Instance.WriteExceptionToLog("EditorController.WriteToFile", e);
+				throw;
 			}
 		}
 		
