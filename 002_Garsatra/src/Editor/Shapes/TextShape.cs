@@ -686,9 +686,9 @@ namespace Garsatra.Editor.Shapes
           // cursor X keeps shrinking.
           if (newEnterPos > 0)
           {
-            // This uses the untransformed drawingOrigin; that is enough here, since only X
-            // differences are compared.
-            Geometry curScreenPos = formtext.BuildHighlightGeometry(drawingOrigin, newEnterPos - 1, 1);
+            // This uses the same transformed origin as the cursor, so the X values are comparable.
+            Point origin = resizeTransform != null ? resizeTransform.Transform(drawingOrigin) : drawingOrigin;
+            Geometry curScreenPos = formtext.BuildHighlightGeometry(origin, newEnterPos - 1, 1);
             double thisX = cursorBottom.X;
             double useDelta = Math.Abs((curScreenPos.Bounds.BottomRight).X - thisX);
             double delta = useDelta;
@@ -696,7 +696,7 @@ namespace Garsatra.Editor.Shapes
             {
               if (thetext[i] == '\r' || delta > useDelta)
                 break;
-              Geometry linePos = formtext.BuildHighlightGeometry(drawingOrigin, i, 1);
+              Geometry linePos = formtext.BuildHighlightGeometry(origin, i, 1);
               delta = Math.Abs(linePos.Bounds.BottomLeft.X - thisX);
               if (delta < useDelta)
               {
@@ -754,7 +754,8 @@ namespace Garsatra.Editor.Shapes
           // отдельно  перемещаемся по горизонтали
           if (newEnterPos < thetext.Length)
           {
-            Geometry curScreenPos = formtext.BuildHighlightGeometry(drawingOrigin, newEnterPos, 1);
+            Point origin = resizeTransform != null ? resizeTransform.Transform(drawingOrigin) : drawingOrigin;
+            Geometry curScreenPos = formtext.BuildHighlightGeometry(origin, newEnterPos, 1);
             double thisX = cursorBottom.X;
             double useDelta = Math.Abs((curScreenPos.Bounds.BottomLeft).X - thisX);
             double delta = useDelta;
@@ -762,7 +763,7 @@ namespace Garsatra.Editor.Shapes
             {
               if (thetext[i] == '\r' || delta > useDelta)
                 break;
-              Geometry linePos = formtext.BuildHighlightGeometry(drawingOrigin, i, 1);
+              Geometry linePos = formtext.BuildHighlightGeometry(origin, i, 1);
               delta = Math.Abs(linePos.Bounds.BottomRight.X - thisX);
               if (delta < useDelta)
               {
