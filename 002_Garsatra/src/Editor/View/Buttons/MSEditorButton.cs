@@ -34,7 +34,8 @@ namespace Garsatra.Editor.View.Buttons
             DependencyProperty.Register("IsBlue", typeof(bool), typeof(MSEditorButton),
                 new FrameworkPropertyMetadata
                     (false,
-                        FrameworkPropertyMetadataOptions.AffectsRender, null));
+                        FrameworkPropertyMetadataOptions.AffectsRender,
+                        (d, e) => { MSEditorButton b = (MSEditorButton)d; if (b.IsInitialized) b.updateCache(); }));
          
 
         public static void Handle_StateChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -285,7 +286,9 @@ namespace Garsatra.Editor.View.Buttons
                 RenderOptions.SetBitmapScalingMode(_cachedImages[(int)state], BitmapScalingMode.HighQuality);
                 using (DrawingContext context = _cachedImages[(int)state].RenderOpen())
                 {
-                    drawCache(context, new Rect(0, 0, Math.Round(this.Width), Math.Round(this.Height)));
+                    drawCache(context, new Rect(0, 0,
+                        Math.Round(double.IsNaN(this.Width) ? this.ActualWidth : this.Width),
+                        Math.Round(double.IsNaN(this.Height) ? this.ActualHeight : this.Height)));
                 }
 			}
 
