@@ -31,9 +31,9 @@ namespace Garsatra.Editor.View.Buttons
             (d as MSEditorButtonWithImage).Title = (string)e.NewValue;
             var b = (d as MSEditorButtonWithImage);
 
-            var ft = b.GetFText();
+            var ft = b.Title != null ? b.GetFText() : null;
             // Width is 36 plus the text width, rounded; for example, text 43.6 wide gives 80.
-            b.Width = Math.Round(36 + ft.Width);
+            b.Width = Math.Round(36 + (ft != null ? ft.Width : 0));
             b.updateCache();
             b.Refresh();
         }
