@@ -75,7 +75,7 @@ namespace Garsatra.Editor.View.Buttons
         /// </summary>
         public FormattedText GetFText()
         {
-            return new FormattedText(this.Title,
+            return new FormattedText(this.Title ?? "",
                             System.Globalization.CultureInfo.CurrentCulture,
                             FlowDirection.LeftToRight,
                             new Typeface("Helvetica"),
