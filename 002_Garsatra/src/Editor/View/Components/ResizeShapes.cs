@@ -21,6 +21,7 @@ namespace Garsatra.Editor.View.Components
         ResizeForm rform;
         private EventHandler handler;
         public Size newSize;
+        private double markerScale;
         
         private ResizeMarker.MarkerPositionSetter NWsetter;
         private ResizeMarker.MarkerPositionSetter NEsetter;
@@ -69,6 +70,7 @@ namespace Garsatra.Editor.View.Components
         {
             // This ratio is taken once, from the scale at creation, and passed by value. A scale
             // of 2 gives 0.5. Later zoom changes do not alter the value the markers hold.
+            this.markerScale = context.frame.VisualScale;
             var xRatio = 1.0 / context.frame.VisualScale;
             var yRatio = 1.0 / context.frame.VisualScale;
 
@@ -92,7 +94,7 @@ namespace Garsatra.Editor.View.Components
         /// </summary>
         void CallbackNW(double dx, double dy, Size size)
         {
-            this.SetSize(size.Width - dx, size.Height - dy, ref this.newSize);
+            this.SetSize(size.Width - dx * DragFactor(), size.Height - dy * DragFactor(), ref this.newSize);
             context.frame.SetTemporaryRealSize(ref this.newSize);
         }
 
@@ -106,21 +108,29 @@ namespace Garsatra.Editor.View.Components
             size.Height = height >= 1.0 ? height : 1.0;
         }
 
+        /// <summary>
+        /// Converts a delta made with the markers' creation-time ratio to the current scale.
+        /// </summary>
+        private double DragFactor()
+        {
+            return this.markerScale / context.frame.VisualScale;
+        }
+
         void CallbackNE(double dx, double dy, Size size)
         {
-            this.SetSize(size.Width + dx, size.Height - dy, ref this.newSize);
+            this.SetSize(size.Width + dx * DragFactor(), size.Height - dy * DragFactor(), ref this.newSize);
             context.frame.SetTemporaryRealSize(ref this.newSize);
         }
 
         void CallbackSW(double dx, double dy, Size size)
         {
-            this.SetSize(size.Width - dx, size.Height + dy, ref this.newSize);
+            this.SetSize(size.Width - dx * DragFactor(), size.Height + dy * DragFactor(), ref this.newSize);
             context.frame.SetTemporaryRealSize(ref this.newSize);
         }
 
         void CallbackSE(double dx, double dy, Size size)
         {
-            this.SetSize(size.Width + dx, size.Height + dy, ref this.newSize);
+            this.SetSize(size.Width + dx * DragFactor(), size.Height + dy * DragFactor(), ref this.newSize);
             context.frame.SetTemporaryRealSize(ref this.newSize);
         }
         
