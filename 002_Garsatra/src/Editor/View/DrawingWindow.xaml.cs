@@ -472,7 +472,7 @@ namespace Garsatra.Editor.View
         {
             internal static int HIWORD(IntPtr ptr)
             {
-                int val32 = ptr.ToInt32();
+                int val32 = unchecked((int)ptr.ToInt64());
                 // Bits 16 to 31, so 0x00780000 gives 0x78, or 120.
                 return ((val32 >> 0x10) & 0xffff);
             }
@@ -480,7 +480,7 @@ namespace Garsatra.Editor.View
 
             internal static int LOWORD(IntPtr ptr)
             {
-                int val32 = ptr.ToInt32();
+                int val32 = unchecked((int)ptr.ToInt64());
                 return (val32 & 0xffff);
             }
         }
