@@ -70,11 +70,11 @@ namespace Garsatra.Games
             SaveVisualToPath(textVisual, dotWidth, dotHeight, path, format);
         }
 
-        private static void SaveVisualToPath(DrawingVisual visual, int pixelWidth, int pixelHeight, string path, BarRendererFormat format)
+        private void SaveVisualToPath(DrawingVisual visual, int pixelWidth, int pixelHeight, string path, BarRendererFormat format)
         {
-            // The bitmap is rendered at 96 dpi even though the pixel size was scaled, so content
-            // drawn in DIPs fills only the top-left 96/dpi portion.
-            RenderTargetBitmap target = new RenderTargetBitmap(pixelWidth, pixelHeight, 96, 96, PixelFormats.Pbgra32);
+            // The bitmap is rendered at the renderer's dpi, matching the scaled pixel size, so content
+            // drawn in DIPs fills the whole image.
+            RenderTargetBitmap target = new RenderTargetBitmap(pixelWidth, pixelHeight, dpiX, dpiY, PixelFormats.Pbgra32);
             target.Render(visual);
 
             BitmapEncoder encoder;
