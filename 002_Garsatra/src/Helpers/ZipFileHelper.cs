@@ -6,15 +6,16 @@ namespace Garsatra.Helpers
     public static class ZipFileHelper
     {
         /// <summary>
-        /// Existing files are overwritten without prompting. The archive object is never disposed
-        /// here.
+        /// Existing files are overwritten without prompting. The archive object is disposed
+        /// once extraction completes.
         /// </summary>
         public static void Extract(string zipPath, string extractPath)
         {
-            var zip = ZipFile.Read(zipPath);
-
-            Directory.CreateDirectory(extractPath);
-            zip.ExtractAll(extractPath, ExtractExistingFileAction.OverwriteSilently);
+            using (var zip = ZipFile.Read(zipPath))
+            {
+                Directory.CreateDirectory(extractPath);
+                zip.ExtractAll(extractPath, ExtractExistingFileAction.OverwriteSilently);
+            }
         }
     }
 }
