@@ -39,6 +39,7 @@ public interface ITheoraEncodeSettings
 
     // is keyframe interval fixed (if we force the keyframe interval) */
     [PreserveSig()]
+    [return: MarshalAs(UnmanagedType.U1)]
     bool isFixedKeyframeInterval();
 
     //allow dropped frames in order to conserve live bandwidth
