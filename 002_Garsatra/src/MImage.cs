@@ -36,7 +36,7 @@ namespace Garsatra
         private static MImage TryCreateFromBMP(string filename)
         {
             MImage I = new MImage();
-            using (System.IO.FileStream strm = new System.IO.FileStream(filename, System.IO.FileMode.Open))
+            using (System.IO.FileStream strm = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
             {
                 BitmapDecoder dec = BitmapDecoder.Create(
                     strm, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
