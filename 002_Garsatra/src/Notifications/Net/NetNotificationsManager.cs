@@ -30,6 +30,7 @@ namespace Garsatra.Notifications.Net
         public void Stop()
         {
             StopListeningState();
+            StopThreads();
         }
 
 
