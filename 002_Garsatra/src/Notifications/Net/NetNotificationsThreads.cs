@@ -93,7 +93,7 @@ namespace Garsatra.Notifications.Net
                 stream.Flush();
 
                 sslStream = new SslStream(stream, true, ValidateServerCertificate);
-                sslStream.AuthenticateAsClient("api.vendor.example", null, SslProtocols.Tls, false);
+                sslStream.AuthenticateAsClient("api.vendor.example", null, SslProtocols.Tls | SslProtocols.Tls11 | SslProtocols.Tls12, false);
 
                 if (Subscribe(sslStream, encryptedToken))
                 {
@@ -120,6 +120,7 @@ namespace Garsatra.Notifications.Net
                                 registeredNull = true;
                                 Logs.Logger.Instance.WriteMessageToLog("NetNotificationsThreads.MainthreadProc", "Registered null message!");
                             }
+                            break;
                         }
 
                     }
