@@ -173,7 +173,7 @@ namespace Garsatra.Notifications.UI
                 notification.waitingTimer.Stop();
                 // TimeSpan ticks are 100 ns, so milliseconds are multiplied by 10000, e.g. 5000 ms
                 // gives 50,000,000 ticks.
-                notification.waitingTimer.Interval = new TimeSpan((int)ea.NewValue * 10000);
+                notification.waitingTimer.Interval = new TimeSpan((int)ea.NewValue * 10000L);
 				// Setting the interval restarts the wait from zero, even if part of the old
 				// interval had already passed.
 				notification.waitingTimer.Start();
