@@ -119,12 +119,12 @@ namespace Garsatra.Streaming.Recording
 
 
                     IPin encodedAudioOutput = DsFindPin.ByName(vorbisEncoder, "Vorbis Out");
-                    IPin muxerAudioInput = DsFindPin.ByDirection(fileSink, PinDirection.Input, 1);
+                    IPin muxerAudioInput = DsFindPin.ByDirection(oggMuxer, PinDirection.Input, 1);
                     num = graph.ConnectDirect(encodedAudioOutput, muxerAudioInput, null);
                     DsError.ThrowExceptionForHR(num);
                 }
 
-                ITheoraEncodeSettings theoraEncSet = oggMuxer as ITheoraEncodeSettings;
+                ITheoraEncodeSettings theoraEncSet = theoraEncoder as ITheoraEncodeSettings;
                 theoraEncSet.setQuality(63);
 
                 mediaControl = graph as IMediaControl;
