@@ -26,6 +26,7 @@ namespace Garsatra.Streaming.Translation {
 		}
 
 		public void Start() {
+			doContinue = true;
 			readThread.Start();
 		}
 
