@@ -265,11 +265,19 @@ namespace Garsatra.VideoShare
 
             Close();
 
-            // If File.Copy throws on the worker thread, the exception is unhandled. The source
-            // file is deleted only after a successful copy.
+            // If File.Copy throws on the worker thread, the exception is logged and the source
+            // file is kept. The source file is deleted only after a successful copy.
             ThreadPool.QueueUserWorkItem(obj =>
             {
-                File.Copy(this.FileName, dialog.FileName, true);
+                try
+                {
+                    File.Copy(this.FileName, dialog.FileName, true);
+                }
+                catch (Exception ex)
+                {
+                    Logger.Instance.WriteExceptionToLog("VideoShareWindow", ex);
+                    return;
+                }
                 GoogleAnalyticsProvider.GoogleAnalytics.AppendToAnalytics("video_player", "save_button", "click");
                 Analytics.AnalyticsCollector.VideoLocallySaved();
                 try
