@@ -59,7 +59,16 @@ namespace Garsatra.VideoShare
 
                 ThreadPool.QueueUserWorkItem(obj =>
                 {
-                    File.Copy(fileName, dialog.FileName, true);
+                    try
+                    {
+                        File.Copy(fileName, dialog.FileName, true);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Instance.WriteExceptionToLog("VideoShareWindow", ex);
+                        System.Windows.MessageBox.Show(ex.Message);
+                        return;
+                    }
                     GoogleAnalyticsProvider.GoogleAnalytics.AppendToAnalytics("video_player", "save_button", "click");
                     Analytics.AnalyticsCollector.VideoLocallySaved();
                     try
