@@ -23,9 +23,9 @@ namespace Garsatra.Server
                 {
                     // Each char is encoded alone, so a surrogate pair is split into two separately
                     // encoded halves; e.g. "é" gives "%C3%A9".
-                    var wtf = System.Text.Encoding.UTF8.GetBytes(new char[] { ch });
+                    var bytes = System.Text.Encoding.UTF8.GetBytes(new char[] { ch });
 
-                    foreach (byte b in wtf)
+                    foreach (byte b in bytes)
                     {
                         builder.Append(string.Format("%{0:X2}", b));
                     }
