@@ -1810,11 +1810,10 @@ namespace Garsatra.Streaming.UI
 
         private void SetFormFullscreen()
         {
-            double inf = 0;
             // Min and max start at 0 rather than at the first screen's bounds, so the box always
             // contains the origin. A screen at Left -1920 lowers min_x, but a layout lying wholly
             // at positive coordinates still starts at 0.
-            double min_x = inf, max_x = inf, min_y = inf, max_y = inf;
+            double min_x = 0, max_x = 0, min_y = 0, max_y = 0;
 
             foreach (var screen in ScreenProvider.EnumerateBigScreens())
             {
