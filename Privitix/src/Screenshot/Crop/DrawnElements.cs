@@ -300,9 +300,8 @@ namespace Garsatra.Screenshot.Crop
 		private DrawnPositions FindPositionForMagnifier()
 		{
 			DrawnPositions freePos = DrawnPositions.SouthEast;
-			// The extra 10 matches OffsetFromCross, the gap between the cursor and the magnifier.
-			double magnWidth = 10 + magnifier.Width;
-			double magnHeight = 10 + magnifier.Height;
+			double magnWidth = DrawnMagnifier.OffsetFromCross + magnifier.Width;
+			double magnHeight = DrawnMagnifier.OffsetFromCross + magnifier.Height;
 			bool ok = false;
 			if (isSelecting)
 			{
