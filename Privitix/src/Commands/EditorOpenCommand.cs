@@ -127,10 +127,10 @@ namespace Garsatra.Commands
 		{
 			try
 			{
-				LoadFoldersCommand LoadFolders = new LoadFoldersCommand();
+				LoadFoldersCommand loadFolders = new LoadFoldersCommand();
                 // The folders are handed to the editor only when the finished data is a
                 // LoadFoldersEnd; any other data is ignored.
-                LoadFolders.CommandFinished += new EventHandler<CommandFinishedEventArgs>(delegate(object obj, CommandFinishedEventArgs ea)
+                loadFolders.CommandFinished += new EventHandler<CommandFinishedEventArgs>(delegate(object obj, CommandFinishedEventArgs ea)
                 {
                     try
                     {
@@ -152,7 +152,7 @@ namespace Garsatra.Commands
                         Logger.Instance.WriteExceptionToLog("EditorOpenCommand.LoadAndSetFolders", exc);
                     }
                 });
-				LoadFolders.Execute();
+				loadFolders.Execute();
 			}
 			catch(Exception exc)
 			{
@@ -201,14 +201,14 @@ namespace Garsatra.Commands
 				{
 					Directory.CreateDirectory(path);
 				}
-				string path2 = Path.Combine(path, "last.png");
+				string picturePath = Path.Combine(path, "last.png");
 				// The title and the image go to fixed names, so each close overwrites the previous
 				// pair.
 				using (StreamWriter streamWriter = new StreamWriter(Path.Combine(path, "last.title")))
 				{
 					streamWriter.WriteLine(title);
 				}
-				using (FileStream fileStream = new FileStream(path2, FileMode.Create))
+				using (FileStream fileStream = new FileStream(picturePath, FileMode.Create))
 				{
 					PngBitmapEncoder pngBitmapEncoder = new PngBitmapEncoder();
 					pngBitmapEncoder.Frames.Add(BitmapFrame.Create(lastImage));

@@ -17,8 +17,8 @@ namespace Garsatra.Server
 			var result = false;
 			try
 			{
-				var UpdateQuoteRequest = new UpdateQuoteRequest();
-				var serverResult = UpdateQuoteRequest.UpdateQuote(version);
+				var request = new UpdateQuoteRequest();
+				var serverResult = request.UpdateQuote(version);
 				if (serverResult.IsSucceded)
 				{
 					// The "result" item is used only when the request succeeded; otherwise the

@@ -37,13 +37,13 @@ namespace Garsatra.Editor.Shapes
 			Point start = modified ? realEnd : realStart;
 			Point end = modified ? realStart : realEnd;
 			double angle = Math.Atan2(end.Y - start.Y, end.X - start.X);
-			// Despite its name this is a quarter of pi, 45 degrees, so the four branches split the
-			// circle into 90-degree sectors.
-			double halfPi = Math.PI / 4;
+			// A quarter of pi is 45 degrees, so the four branches split the circle into 90-degree
+			// sectors.
+			double quarterPi = Math.PI / 4;
 			origin = new Point();
 			// Atan2 returns values from minus pi to pi; anything beyond 135 degrees either way
 			// means the arrow points left from start.
-			if (angle > 3 * halfPi || angle < -3 * halfPi)
+			if (angle > 3 * quarterPi || angle < -3 * quarterPi)
 			{
 				anchor = TextShape.TextAnchor.MiddleLeft;
 				// The text is offset 10 units sideways or 3 units vertically from the start point,
@@ -51,13 +51,13 @@ namespace Garsatra.Editor.Shapes
 				origin.X = start.X + 10;
 				origin.Y = start.Y;
 			}
-			else if (angle > halfPi)
+			else if (angle > quarterPi)
 			{
 				anchor = TextShape.TextAnchor.MiddleBottom;
 				origin.X = start.X;
 				origin.Y = start.Y - 3;
 			}
-			else if (angle > -halfPi)
+			else if (angle > -quarterPi)
 			{
 				anchor = TextShape.TextAnchor.MiddleRight;
 				origin.X = start.X - 10;

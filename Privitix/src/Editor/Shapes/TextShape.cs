@@ -283,8 +283,8 @@ namespace Garsatra.Editor.Shapes
       Color colr = parameters.ShapeColor;
       // R+G+B ranges from 0 to 765. Only near-white colours (above 720, for example 245,245,245 =
       // 735) get a black outline; everything else gets a white one.
-      int red = colr.R + colr.G + colr.B;
-      if (red > 720)
+      int brightness = colr.R + colr.G + colr.B;
+      if (brightness > 720)
         outliningPen = new Pen(Brushes.Black, width);
       else
         outliningPen = new Pen(Brushes.White, width);

@@ -143,11 +143,11 @@ namespace Garsatra.Screenshot.Crop
 					Rect areaRectWithText = Rect.Empty;
 					// The +1 counts pixels inclusively. For example, X from 10 to 10 gives a width
 					// of 1, and 10 to 19 gives 10.
-					double areaWidth1 = Math.Abs(cPos.X - selPoint.X) + 1;
-					double areaHeight1 = Math.Abs(cPos.Y - selPoint.Y) + 1;
+					double areaWidth = Math.Abs(cPos.X - selPoint.X) + 1;
+					double areaHeight = Math.Abs(cPos.Y - selPoint.Y) + 1;
 					if (isSelecting && areaTextDrawn)
 					{
-						string text = string.Format("{0} x {1}", areaWidth1, areaHeight1);
+						string text = string.Format("{0} x {1}", areaWidth, areaHeight);
 						areaRectWithText = PreprareRectForAreaText(text, out areaText, out areaTextOrigin);
 						// While selecting, the magnifier text shows the size in place of the
 						// coordinate and colour.
@@ -162,11 +162,11 @@ namespace Garsatra.Screenshot.Crop
 					if (isSelecting)
 					{
 						DrawBlackRects(context);
-						bool flag1 = IsAreaRectOverlappedByMagnifier(magnifierRect, areaRectWithText);
+						bool isLabelCovered = IsAreaRectOverlappedByMagnifier(magnifierRect, areaRectWithText);
 						// The size label moves into the magnifier when the magnifier covers it or
 						// when it would not fit inside the selection.
-						bool flag2 = areaWidth1 < areaRectWithText.Width || areaHeight1 < areaRectWithText.Height;
-						if (flag1 || flag2)
+						bool isLabelTooBig = areaWidth < areaRectWithText.Width || areaHeight < areaRectWithText.Height;
+						if (isLabelCovered || isLabelTooBig)
 						{
 							// The flag changes magnifier text visibility only on transitions, not
 							// on every frame.

@@ -42,25 +42,25 @@ namespace Garsatra.Screenshot.Crop
 			{
 				// With right alignment, the origin x is the right edge of the text, so it is
 				// anchored 1 px inside the strip's right edge.
-				Point org4 = new Point(textRect.Right - DrawnMagnifierText.textOffset, textRect.Top + DrawnMagnifierText.textOffset);
+				Point rightOrigin = new Point(textRect.Right - DrawnMagnifierText.textOffset, textRect.Top + DrawnMagnifierText.textOffset);
 				FormattedText ftextRight = PrepareText(rightText);
 				ftextRight.TextAlignment = TextAlignment.Right;
-				dc.DrawText(ftextRight, org4);
+				dc.DrawText(ftextRight, rightOrigin);
 			}
 			if (leftText != null)
 			{
-				Point org3 = new Point(textRect.Left + DrawnMagnifierText.textOffset, textRect.Top + DrawnMagnifierText.textOffset);
+				Point leftOrigin = new Point(textRect.Left + DrawnMagnifierText.textOffset, textRect.Top + DrawnMagnifierText.textOffset);
 				FormattedText ftextLeft = PrepareText(leftText);
 				ftextLeft.TextAlignment = TextAlignment.Left;
-				dc.DrawText(ftextLeft, org3);
+				dc.DrawText(ftextLeft, leftOrigin);
 			}
 			if (centerText != null)
 			{
 				// With centre alignment, the origin x is the midpoint of the text.
-				Point org = new Point((textRect.Left + textRect.Right) / 2, textRect.Top + DrawnMagnifierText.textOffset);
+				Point centerOrigin = new Point((textRect.Left + textRect.Right) / 2, textRect.Top + DrawnMagnifierText.textOffset);
 				FormattedText ftextCenter = PrepareText(centerText);
 				ftextCenter.TextAlignment = TextAlignment.Center;
-				dc.DrawText(ftextCenter, org);
+				dc.DrawText(ftextCenter, centerOrigin);
 			}
 
 		}

@@ -115,11 +115,11 @@ namespace Garsatra.Streaming.UI
 
         private static void PrimitiveIndexChanged(DependencyObject obj, DependencyPropertyChangedEventArgs ea)
         {
-            var isIt = obj as BigWindow;
+            var window = obj as BigWindow;
 
-            if (isIt != null)
+            if (window != null)
             {
-                isIt.SetupDrawing();
+                window.SetupDrawing();
             }
         }
 

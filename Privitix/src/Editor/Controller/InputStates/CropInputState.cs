@@ -126,52 +126,52 @@ namespace Garsatra.Editor.Controller.InputStates
 		private void SetFormPosition()
 		{
 			double left, top;
-			double realWidth = context.frame.RealToScaledX(crop.RealWidth);
-			double realHeight = context.frame.RealToScaledY(crop.RealHeight);
+			double scaledWidth = context.frame.RealToScaledX(crop.RealWidth);
+			double scaledHeight = context.frame.RealToScaledY(crop.RealHeight);
 			// The top and left edges are taken as the minimum of both corners, because the crop
 			// can be dragged in any direction.
-			double eastY = context.frame.RealToScaledWithYoffset(Math.Min(crop.NorthWest.Y, crop.SouthEast.Y));
+			double northY = context.frame.RealToScaledWithYoffset(Math.Min(crop.NorthWest.Y, crop.SouthEast.Y));
 			double westX = context.frame.RealToScaledWithXoffset(Math.Min(crop.NorthWest.X, crop.SouthEast.X));
 			var frameLeft = Canvas.GetLeft(context.frame);
 			var frameTop = Canvas.GetTop(context.frame);
 
 			// By default the form is centred inside the crop rectangle.
-			left = westX + (realWidth - cropForm.Width) / 2;
-			top = eastY + (realHeight - cropForm.Height) / 2;
+			left = westX + (scaledWidth - cropForm.Width) / 2;
+			top = northY + (scaledHeight - cropForm.Height) / 2;
 			// The form fits inside only with 10 pixels to spare, so a crop 110 wide holds a form
 			// up to 100 wide.
-			bool upper = realWidth >= cropForm.Width + 10;
-			bool lefter = realHeight >= cropForm.Height + 10;
+			bool fitsWidth = scaledWidth >= cropForm.Width + 10;
+			bool fitsHeight = scaledHeight >= cropForm.Height + 10;
 			// если по вертикали больно мелко - двигаем в сторону.
-			if (!lefter)
+			if (!fitsHeight)
 			{
 				// When the crop is too low, the form goes 10 pixels above it, or below it if that
 				// would leave the top edge.
-				top = eastY - cropForm.Height - 10;
+				top = northY - cropForm.Height - 10;
 				if (top < 0)
 				{
-					top = eastY + realHeight + 10;
+					top = northY + scaledHeight + 10;
 				}
 			}
-			else if (!upper) // иначе пробуем по горизонтали выровнить
+			else if (!fitsWidth) // иначе пробуем по горизонтали выровнить
 			{
 				// When the crop is too narrow, the form goes 10 pixels to the left of it, or to
 				// the right if that would go past the left edge.
 				left = westX - cropForm.Width - 10;
 				if (left < 0)
 				{
-					left = westX + realWidth + 10;
+					left = westX + scaledWidth + 10;
 				}
 			}
 			// если фрейм может двигаться, а кроп ушел за него, то сдвигаем окно еще дальше
 			if (!double.IsNaN(frameTop) && top < 0 && Math.Abs(top) > frameTop)
 			{
-				top = eastY + realHeight + 10;
+				top = northY + scaledHeight + 10;
 			}
 
 			if (!double.IsNaN(frameLeft) && left < 0 && Math.Abs(left) > frameLeft)
 			{
-				left = westX + realWidth + 10;
+				left = westX + scaledWidth + 10;
 			}
 
 			Canvas.SetLeft(cropForm, left);

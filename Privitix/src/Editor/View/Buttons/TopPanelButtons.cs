@@ -50,9 +50,9 @@ namespace Garsatra.Editor.View.Buttons
             // A transparent fill over the rect lets the whole area hit-test.
             dc.DrawRectangle(Brushes.Transparent, new Pen(), rect);
 
-            var top_row = "btnTopLeft";
-            var mid_row = "btnTopCenter";
-            var bot_row = "btnTopRight";
+            var leftImageName = "btnTopLeft";
+            var centerImageName = "btnTopCenter";
+            var rightImageName = "btnTopRight";
 
             Rect leftRect = Rect.Empty;
             Rect rightRect = Rect.Empty;
@@ -64,22 +64,22 @@ namespace Garsatra.Editor.View.Buttons
 
             if (ButtonState == MSButtonState.Hovered)
             {
-                top_row = "btnTopHoverLeft";
-                mid_row = "btnTopHoverCenter";
-                bot_row = "btnTopHoverRight";
+                leftImageName = "btnTopHoverLeft";
+                centerImageName = "btnTopHoverCenter";
+                rightImageName = "btnTopHoverRight";
             }
             else if (ButtonState == MSButtonState.Stroke)
             {
-                top_row = "Top_Left_Stroke";
-                mid_row = "Top_Center_Stroke";
-                bot_row = "Top_Right_Stroke";
+                leftImageName = "Top_Left_Stroke";
+                centerImageName = "Top_Center_Stroke";
+                rightImageName = "Top_Right_Stroke";
                
             }
             else if (ButtonState == MSButtonState.Pressed)
             {
-                top_row = "btnEditor_leftPressed";
-                mid_row = "btnEditor_centerPressed";
-                bot_row = "btnEditor_rightPressed";
+                leftImageName = "btnEditor_leftPressed";
+                centerImageName = "btnEditor_centerPressed";
+                rightImageName = "btnEditor_rightPressed";
             }
 
             // Inner edges of grouped buttons drop their caps: left and center get a 1-unit border
@@ -98,7 +98,7 @@ namespace Garsatra.Editor.View.Buttons
                         leftRect = new Rect(0, 0, 3, rect.Height);
                         centerRect = new Rect(3, 0, rect.Width - 3, rect.Height);
                         rightRect = new Rect(rect.Width - 1, 1, 1, rect.Height - 2);
-                        bot_row = "btnEditor_border";
+                        rightImageName = "btnEditor_border";
                         break;
                     }
                 case MSButtonPosInGroup.Center:
@@ -106,7 +106,7 @@ namespace Garsatra.Editor.View.Buttons
                         leftRect = Rect.Empty;
                         centerRect = new Rect(0, 0, rect.Width, rect.Height);
                         rightRect = new Rect(rect.Width - 1, 1, 1, rect.Height-2);
-                        bot_row = "btnEditor_border";
+                        rightImageName = "btnEditor_border";
                         break;
                     }
                 case MSButtonPosInGroup.Right:
@@ -120,13 +120,13 @@ namespace Garsatra.Editor.View.Buttons
             // A missing image skips the rest of the slices instead of throwing out of the drawing.
             try
             {
-                var tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + top_row + ".png");
+                var tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + leftImageName + ".png");
                 dc.DrawImage(tmpImage, leftRect);
 
-                tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + mid_row + ".png");
+                tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + centerImageName + ".png");
                 dc.DrawImage(tmpImage, centerRect);
 
-                tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + bot_row + ".png");
+                tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + rightImageName + ".png");
                 dc.DrawImage(tmpImage, rightRect);
             }
             catch { }
@@ -145,9 +145,9 @@ namespace Garsatra.Editor.View.Buttons
                 rect = new Rect(0, 0, 10, 25);
             dc.DrawRectangle(Brushes.Transparent, new Pen(), rect);
 
-            var top_row = "btnUploadLeft";
-            var mid_row = "btnUploadCenter";
-            var bot_row = "btnUploadRight";
+            var leftImageName = "btnUploadLeft";
+            var centerImageName = "btnUploadCenter";
+            var rightImageName = "btnUploadRight";
 
             Rect leftRect = Rect.Empty;
             Rect rightRect = Rect.Empty;
@@ -159,27 +159,27 @@ namespace Garsatra.Editor.View.Buttons
 
             if (ButtonState == MSButtonState.Hovered)
             {
-                top_row = "btnUploadHoverLeft";
-                mid_row = "btnUploadHoverCenter";
-                bot_row = "btnUploadHoverRight";
+                leftImageName = "btnUploadHoverLeft";
+                centerImageName = "btnUploadHoverCenter";
+                rightImageName = "btnUploadHoverRight";
             }
             else if (ButtonState == MSButtonState.Stroke)
             {
-                top_row = "Blue_Left_Stroke";
-                mid_row = "Blue_Center_Stroke";
-                bot_row = "Blue_Right_Stroke";
+                leftImageName = "Blue_Left_Stroke";
+                centerImageName = "Blue_Center_Stroke";
+                rightImageName = "Blue_Right_Stroke";
 
             }
 
             try
             {
-                var tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + top_row + ".png");
+                var tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + leftImageName + ".png");
                 dc.DrawImage(tmpImage, leftRect);
 
-                tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + mid_row + ".png");
+                tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + centerImageName + ".png");
                 dc.DrawImage(tmpImage, centerRect);
 
-                tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + bot_row + ".png");
+                tmpImage = MSImageFixer.imageNamed("Buttons/Images/Generic/" + rightImageName + ".png");
                 dc.DrawImage(tmpImage, rightRect);
             }
             catch { }

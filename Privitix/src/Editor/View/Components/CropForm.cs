@@ -111,8 +111,8 @@ namespace Garsatra.Editor.View.Components
 
         void TextBox_HeightTextChanged(object sender, TextChangedEventArgs e)
         {
-            // Same rule as the width box: the local named width holds the parsed height.
-            if (int.TryParse(tbHeight.Text, out int width) && width > 0)
+            // Same rule as the width box.
+            if (int.TryParse(tbHeight.Text, out int height) && height > 0)
             {
                 crop.HeightText = tbHeight.Text;
             }

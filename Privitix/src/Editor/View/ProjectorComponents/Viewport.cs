@@ -580,15 +580,14 @@ namespace Garsatra.Editor.View.ProjectorComponents
         /// </summary>
         public void RememberRatio()
         {
-            // This local shadows the tempSize field, which stays untouched.
-            Size tempSize = FrameRealSize;
+            Size realSize = FrameRealSize;
 
             // Zero height check
-            if (tempSize.Height != 0)
+            if (realSize.Height != 0)
             {
                 // Example: 1200x800 gives 1.5. SetTemporaryRealSize divides width by this and
                 // multiplies height by it.
-                ratio = tempSize.Width / tempSize.Height;
+                ratio = realSize.Width / realSize.Height;
             }
             else
             {
@@ -800,14 +799,13 @@ namespace Garsatra.Editor.View.ProjectorComponents
         /// </summary>
         private void CountResizeScales()
         {
-            // These locals shadow the resizeScaleX and resizeScaleY fields and hold the real size,
-            // not a scale. The fields change only through ResizeScale below.
-            double resizeScaleX = frameRealSize.Width;
-            double resizeScaleY = frameRealSize.Height;
+            // The fields resizeScaleX and resizeScaleY change only through ResizeScale below.
+            double realWidth = frameRealSize.Width;
+            double realHeight = frameRealSize.Height;
             
             // Example: a 400-wide rect with a real width of 800 gives a scale of 2.
-            double x = resizeScaleX / (Math.Abs(SE.X - NW.X));
-            double y = resizeScaleY / (Math.Abs(SE.Y - NW.Y));
+            double x = realWidth / (Math.Abs(SE.X - NW.X));
+            double y = realHeight / (Math.Abs(SE.Y - NW.Y));
             // Setting both axes through ResizeScale raises a single notification.
             ResizeScale = new Size(x, y);
         }
