@@ -34,8 +34,8 @@ namespace Garsatra
 
 		protected override void OnStartup (StartupEventArgs e)
 		{
-			var ArgReader = CmdLineArgumentsReader.ParseCommandLineArguments(e.Args);
-			PrivitixResolver.ResolvePrivitix(ArgReader.ContainsKey("test"));
+			var arguments = CmdLineArgumentsReader.ParseCommandLineArguments(e.Args);
+			PrivitixResolver.ResolvePrivitix(arguments.ContainsKey("test"));
 			
 			if(PrivitixResolver.PrivitixDLL == null)
 			{
@@ -47,11 +47,11 @@ namespace Garsatra
 			Type type = PrivitixResolver.PrivitixDLL.GetType("Privitix.GarsatraRun");
 			Object o = Activator.CreateInstance(type);
 			MethodInfo m = type.GetMethod("Run");
-			EventInfo a = type.GetEvent("NeedShutdown");
-			a.AddEventHandler(o, Delegate.CreateDelegate(a.EventHandlerType, this, "Handle_Shutdown"));
+			EventInfo needShutdown = type.GetEvent("NeedShutdown");
+			needShutdown.AddEventHandler(o, Delegate.CreateDelegate(needShutdown.EventHandlerType, this, "Handle_Shutdown"));
 			m.Invoke(o, new Object[]{
 			         	System.Reflection.Assembly.GetExecutingAssembly().Location,
-			         	ArgReader,
+			         	arguments,
 			         	PrivitixResolver.PrivitixVersion,
 			         	PrivitixResolver.LatestDLLVersionFound,
 			         	AppVersion

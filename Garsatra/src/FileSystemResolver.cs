@@ -52,21 +52,21 @@ namespace Garsatra
 
 		static bool TryFindFileInFolder(string filename, string folder, out string foundPath)
 		{
-			bool canCheckIfFound = false;
+			bool found = false;
 			foundPath = null;
 			try{
-				string[] i =  Directory.GetFiles(folder, filename);
-				if(i != null && i.Length != 0)
+				string[] files =  Directory.GetFiles(folder, filename);
+				if(files != null && files.Length != 0)
 				{
-					foundPath = i[0];
-					canCheckIfFound = true;
+					foundPath = files[0];
+					found = true;
 				}
 			} 
 			catch
 			{
-				canCheckIfFound = false;
+				found = false;
 			}
-			return canCheckIfFound;
+			return found;
 		}
 
 	}

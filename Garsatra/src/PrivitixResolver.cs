@@ -144,10 +144,10 @@ namespace Garsatra
 								zip.ExtractAll(folder, ExtractExistingFileAction.OverwriteSilently);
 								unzipped = true;
 
-								string[] l = Directory.GetFiles(folder, "privitix*");
-								if(l.Length != 0)
+								string[] unpacked = Directory.GetFiles(folder, "privitix*");
+								if(unpacked.Length != 0)
 								{
-									DLLfile  m = new DLLfile(l[0]);
+									DLLfile  m = new DLLfile(unpacked[0]);
 									if( m.DLLVersion > latestDLLVersionFound)
 										latestDLLVersionFound = m.DLLVersion;
 									if ( providedAPIs.Contains(m.APIVersion) )

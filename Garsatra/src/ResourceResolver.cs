@@ -35,9 +35,9 @@ namespace Garsatra
 		{
 			var name = requestedName.ToLower();
 			bool can = false;
-			foreach (string a in allowedDLLbeginnings)
+			foreach (string beginning in allowedDLLbeginnings)
 			{
-				if(name.StartsWith(a))
+				if(name.StartsWith(beginning))
 					can = true;
 			}
 			return can;
@@ -46,9 +46,9 @@ namespace Garsatra
 		static Assembly GetAssembly(string requestedName)
 		{
 			Assembly thisAssembly = Assembly.GetExecutingAssembly();
-			var i = GetMatchingResourceNames(GetDLLname(requestedName), thisAssembly);
-			if(i.MoveNext())
-				return LoadAssemblyFromResource(i.Current, thisAssembly);
+			var names = GetMatchingResourceNames(GetDLLname(requestedName), thisAssembly);
+			if(names.MoveNext())
+				return LoadAssemblyFromResource(names.Current, thisAssembly);
 			return null;
 		}
 		

@@ -160,9 +160,9 @@ namespace Garsatra
                         {
                             method();
                         }
-                        catch (Exception m)
+                        catch (Exception ex)
                         {
-                            Logs.Logger.Instance.WriteExceptionToLog("MainWindow.RunInMainThread", m);
+                            Logs.Logger.Instance.WriteExceptionToLog("MainWindow.RunInMainThread", ex);
                         }
                     })
                     , null);

@@ -55,16 +55,16 @@ namespace Garsatra.Analytics
         /// </summary>
         public List<object> ToList()
         {
-            List<object> List = new List<object>();
+            List<object> copy = new List<object>();
 
             lock (lockobject)
             {
                 foreach (var item in events)
                 {
-                    List.Add(item);
+                    copy.Add(item);
                 }
             }
-            return List;
+            return copy;
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Garsatra.AppSettings
         /// touches SettingsManager. A failed read leaves an empty store for the rest of the
         /// process.
         /// </summary>
-        private static SettingsManager instanсe = new SettingsManager();
+        private static SettingsManager instance = new SettingsManager();
         #endregion
 
         #region File settings and Save
@@ -243,7 +243,7 @@ namespace Garsatra.AppSettings
 
         public static SettingsManager Instance
         {
-            get { return SettingsManager.instanсe; }
+            get { return SettingsManager.instance; }
         }
 
         #endregion

@@ -42,11 +42,11 @@ namespace Garsatra.Files
             encoder.Frames.Add(BitmapFrame.Create(picture));
             using (MemoryStream ms = new MemoryStream()) {
                 encoder.Save(ms);
-                string InFraming64 = Convert.ToBase64String(ms.ToArray());
+                string pngBase64 = Convert.ToBase64String(ms.ToArray());
                 writer.WriteStartElement("Image");
                 writer.WriteAttributeString("encoding", "base64");
                 writer.WriteAttributeString("format", "png");
-                writer.WriteString(InFraming64);
+                writer.WriteString(pngBase64);
                 writer.WriteEndElement();
             }
         }
