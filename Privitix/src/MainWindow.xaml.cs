@@ -129,19 +129,19 @@ namespace Garsatra
         private void RegisterKeys()
         {
             if(AppSettings.SettingsManager.Instance.CropIsKeyEnabled)
-                AppSettings.KeyManager.RegisterKey(10, AppSettings.SettingsManager.Instance.CropModifier, AppSettings.SettingsManager.Instance.CropKey, ApplicationManager.ActionCrop_Key);
+                AppSettings.KeyManager.RegisterKey((int)AppSettings.HotKey.KeyCrop, AppSettings.SettingsManager.Instance.CropModifier, AppSettings.SettingsManager.Instance.CropKey, ApplicationManager.ActionCrop_Key);
             if (AppSettings.SettingsManager.Instance.FullscreenIsKeyEnabled)
-                AppSettings.KeyManager.RegisterKey(11, AppSettings.SettingsManager.Instance.FullscreenModifier, AppSettings.SettingsManager.Instance.FullscreenKey, ApplicationManager.ActionFullscreen_Key);
+                AppSettings.KeyManager.RegisterKey((int)AppSettings.HotKey.KeyFullscreen, AppSettings.SettingsManager.Instance.FullscreenModifier, AppSettings.SettingsManager.Instance.FullscreenKey, ApplicationManager.ActionFullscreen_Key);
             if (AppSettings.SettingsManager.Instance.CropNUploadIsKeyEnabled)
-                AppSettings.KeyManager.RegisterKey(12, AppSettings.SettingsManager.Instance.CropNUploadModifier, AppSettings.SettingsManager.Instance.CropNUploadKey, ApplicationManager.ActionCropNUpload_Key);
+                AppSettings.KeyManager.RegisterKey((int)AppSettings.HotKey.KeyCropNUpload, AppSettings.SettingsManager.Instance.CropNUploadModifier, AppSettings.SettingsManager.Instance.CropNUploadKey, ApplicationManager.ActionCropNUpload_Key);
             if (AppSettings.SettingsManager.Instance.ShowEditorIsKeyEnabled)
-                AppSettings.KeyManager.RegisterKey(16, AppSettings.SettingsManager.Instance.ShowEditorModifier, AppSettings.SettingsManager.Instance.ShowEditorKey, ApplicationManager.instance.ActionShowGarsatraEditor_Key);
+                AppSettings.KeyManager.RegisterKey((int)AppSettings.HotKey.KeyOpenEditor, AppSettings.SettingsManager.Instance.ShowEditorModifier, AppSettings.SettingsManager.Instance.ShowEditorKey, ApplicationManager.instance.ActionShowGarsatraEditor_Key);
             if (AppSettings.SettingsManager.Instance.DropzoneIsKeyEnabled)
-                AppSettings.KeyManager.RegisterKey(14, AppSettings.SettingsManager.Instance.DropzoneModifier, AppSettings.SettingsManager.Instance.DropzoneKey, ApplicationManager.instance.ActionShowHideDropZone_Key);
+                AppSettings.KeyManager.RegisterKey((int)AppSettings.HotKey.KeyDropzone, AppSettings.SettingsManager.Instance.DropzoneModifier, AppSettings.SettingsManager.Instance.DropzoneKey, ApplicationManager.instance.ActionShowHideDropZone_Key);
             if (AppSettings.SettingsManager.Instance.Fullscreen10IsKeyEnabled)
-                AppSettings.KeyManager.RegisterKey(15, AppSettings.SettingsManager.Instance.Fullscreen10Modifier, AppSettings.SettingsManager.Instance.Fullscreen10Key, ApplicationManager.instance.ActionFullscreenAfter10seconds_Key);
+                AppSettings.KeyManager.RegisterKey((int)AppSettings.HotKey.KeyFullscreen10, AppSettings.SettingsManager.Instance.Fullscreen10Modifier, AppSettings.SettingsManager.Instance.Fullscreen10Key, ApplicationManager.instance.ActionFullscreenAfter10seconds_Key);
             if (AppSettings.SettingsManager.Instance.FrozenIsKeyEnabled)
-                AppSettings.KeyManager.RegisterKey(17, AppSettings.SettingsManager.Instance.FrozenModifier, AppSettings.SettingsManager.Instance.FrozenKey, ApplicationManager.ActionFrozenCrop_Key);
+                AppSettings.KeyManager.RegisterKey((int)AppSettings.HotKey.KeyFrozenCropped, AppSettings.SettingsManager.Instance.FrozenModifier, AppSettings.SettingsManager.Instance.FrozenKey, ApplicationManager.ActionFrozenCrop_Key);
         }
 
         #region IRunInMainThread Members

@@ -70,9 +70,7 @@ namespace Garsatra.Screenshot.Crop
 					dc.DrawImage(image, new Rect(imageOrigin, new Size(image.Width, image.Height)));
 					if (isTextShown)
 					{
-						// The text strip covers the bottom 14 px of the image, matching
-						// DrawnMagnifierText.textHeight.
-						Point textOrigin = new Point(origin.X + ImageMargin, origin.Y + ImageMargin + image.Height - 14);
+						Point textOrigin = new Point(origin.X + ImageMargin, origin.Y + ImageMargin + image.Height - DrawnMagnifierText.textHeight);
 						Point textFinish = new Point(origin.X + ImageMargin + image.Width, origin.Y + ImageMargin + image.Height);
 						text.DrawText(dc, new Rect(textOrigin, textFinish));
 					}

@@ -61,8 +61,7 @@ namespace Garsatra.Editor.Controller.Commands
              {
                  shapesToWrite.Add(shape);
              }
-            // Saved under the tag "Z", which is not the Command constant used by the text command.
-            writer.StartCommandWrite("Z",ID);
+            writer.StartCommandWrite(ZOrderCommand, ID);
 
             writer.WriteOneShapeID(shape.ShapeId);
 

@@ -98,7 +98,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
                 {
                     return 0.0;
                 }
-                return 15.0;
+                return PictureShadow.shadowOffsetTop;
             }
         }
 
@@ -110,7 +110,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
                 {
                     return 0.0;
                 }
-                return 20.0;
+                return PictureShadow.shadowOffsetBottom;
             }
         }
 
@@ -122,7 +122,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
                 {
                     return 0.0;
                 }
-                return 15.0;
+                return PictureShadow.shadowOffsetLeft;
             }
         }
 
@@ -134,7 +134,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
                 {
                     return 0.0;
                 }
-                return 15.0;
+                return PictureShadow.shadowOffsetRight;
             }
         }
 
