@@ -813,7 +813,7 @@ namespace Garsatra.Editor.Shapes
 
       // Goes through Win32 ToUnicode with the live keyboard state, so Shift and the layout are
       // taken into account.
-      int virtualKey = (int)(System.Windows.Input.KeyInterop.VirtualKeyFromKey(key));
+      int virtualKey = System.Windows.Input.KeyInterop.VirtualKeyFromKey(key);
       byte[] keyboardState = new byte[256];
       TextShape.GetKeyboardState(keyboardState);
 

@@ -14,7 +14,7 @@ namespace Garsatra.Editor.View.Components
         public double Right
         {
             get { return (double)GetValue(RightProperty); }
-            set { SetValue(RightProperty, (double)value); }
+            set { SetValue(RightProperty, value); }
         }
 
         private static void RightChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)

@@ -43,7 +43,7 @@ namespace Garsatra.Editor.View.Components
             
             this.handler = okhandler;
             rform = new ResizeForm(controller, okhandler);
-            context.projector.Children.Add(rform as UIElement);
+            context.projector.Children.Add(rform);
             context.projector.SizeChanged += Handle_projector_SizeChanged;
 
             // The markers are created before SetPositions runs because their constructors fill the
@@ -158,7 +158,7 @@ namespace Garsatra.Editor.View.Components
 
             context.projector.SizeChanged -= Handle_projector_SizeChanged;
 
-            context.projector.Children.Remove(rform as UIElement);
+            context.projector.Children.Remove(rform);
             rform.FreeHandler(this.handler);
             DisposeMarkers();
         }

@@ -224,7 +224,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
                 Shape shape = dO as Shape;
                 if (shape == null)
                     return null;
-                return (Shape)dO;
+                return shape;
             }
             return null;
         }

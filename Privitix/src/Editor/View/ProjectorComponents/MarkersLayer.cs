@@ -227,7 +227,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
         {
             try
             {
-                Rectangle rectangle = (Rectangle)dashedRectangles[key];
+                Rectangle rectangle = dashedRectangles[key];
                 Children.Remove(rectangle);
                 dashedRectangles.Remove(key);
             }

@@ -278,8 +278,8 @@ namespace Garsatra.Editor.View.ProjectorComponents
             // the picture is larger, this offset is negative but still inside the scroll range.
             if (!this.isSet)
             {
-                newLeft = (int)Math.Round((double)((cameraWidth - viewportWidth) / 2.0));
-                newTop = (int)Math.Round((double)((cameraHeight - viewportHeight) / 2.0));
+                newLeft = (int)Math.Round((cameraWidth - viewportWidth) / 2.0);
+                newTop = (int)Math.Round((cameraHeight - viewportHeight) / 2.0);
                 this.isSet = true;
             }
             else
@@ -288,10 +288,10 @@ namespace Garsatra.Editor.View.ProjectorComponents
                 // resizes, using the old visible size. Example: visible width 800 and left -200
                 // put picture x 600 at the centre. If the picture doubles, left becomes
                 // (-200-400)*2+400 = -800, and picture x 1200 is at the centre.
-                double viewportWidthMulti = (this.currentViewportWidth != 0.0) ? (viewportWidth / ((double)this.currentViewportWidth)) : ((double)1);
-                double viewportHeightMulti = (this.currentViewportHeight != 0.0) ? (viewportHeight / ((double)this.currentViewportHeight)) : ((double)1);
-                double halfWidth = ((double)this.currentCameraWidth) / 2;
-                double halfHeight = ((double)this.currentCameraHeight) / 2;
+                double viewportWidthMulti = (this.currentViewportWidth != 0.0) ? (viewportWidth / this.currentViewportWidth) : 1.0;
+                double viewportHeightMulti = (this.currentViewportHeight != 0.0) ? (viewportHeight / this.currentViewportHeight) : 1.0;
+                double halfWidth = this.currentCameraWidth / 2;
+                double halfHeight = this.currentCameraHeight / 2;
                 newLeft = ((this.currentLeft - halfWidth) * viewportWidthMulti) + halfWidth;
                 newTop = ((this.currentTop - halfHeight) * viewportHeightMulti) + halfHeight;
             }
@@ -337,7 +337,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
             if (this.currentCameraWidth >= this.currentViewportWidth)
             {
                 visibleScroll = false;
-                return (int)Math.Round((double)((this.currentCameraWidth - this.currentViewportWidth) / 2.0));
+                return (int)Math.Round((this.currentCameraWidth - this.currentViewportWidth) / 2.0);
             }
             if ((left > 0.0) && (this.currentViewportWidth > this.currentCameraWidth))
             {
@@ -347,7 +347,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
             if ((this.currentViewportWidth + left) < this.currentCameraWidth)
             {
                 visibleScroll = true;
-                return (double)(this.currentCameraWidth - this.currentViewportWidth);
+                return this.currentCameraWidth - this.currentViewportWidth;
             }
             visibleScroll = true;
             return left;
@@ -376,7 +376,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
             if (this.currentCameraHeight >= this.currentViewportHeight)
             {
                 visibleScroll = false;
-                return (int)Math.Round((double)((this.currentCameraHeight - this.currentViewportHeight) / 2.0));
+                return (int)Math.Round((this.currentCameraHeight - this.currentViewportHeight) / 2.0);
             }
             if ((top > 0.0) && (this.currentViewportHeight > this.currentCameraHeight))
             {
@@ -386,7 +386,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
             if ((this.currentViewportHeight + top) < this.currentCameraHeight)
             {
                 visibleScroll = true;
-                return (double)(this.currentCameraHeight - this.currentViewportHeight);
+                return this.currentCameraHeight - this.currentViewportHeight;
             }
             visibleScroll = true;
             return top;
