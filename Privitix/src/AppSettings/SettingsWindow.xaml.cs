@@ -933,8 +933,7 @@ namespace Garsatra.AppSettings
             {
                 try
                 {
-                    int v = Convert.ToInt32(rb.Tag);
-                    SettingsManager.Instance.UploadMethodIndex = v;
+                    SettingsManager.Instance.UploadMethodIndex = Convert.ToInt32(rb.Tag);
                 }
                 catch (Exception ex)
                 {

@@ -333,7 +333,7 @@ namespace Garsatra.Commands
                         uploader = new ToGarsatraUploader();
                         // Only a folder upload passes a folder id; null is kept when the editor
                         // gives none.
-                        folderId = info.folderId != null ? info.folderId : null;
+                        folderId = info.folderId;
                         break;
                     case UploadTarget.S3:
                         uploader = new S3Uploader();

@@ -203,8 +203,7 @@ namespace Garsatra.Files
         /// </summary>
         private void InternalWriteDouble(double value)
         {
-            string svalue = value.ToString("0.####", NumberFormatInfo.InvariantInfo);
-            writer.WriteString(svalue);
+            writer.WriteString(value.ToString("0.####", NumberFormatInfo.InvariantInfo));
         }
 
         /// <summary>

@@ -30,8 +30,7 @@ namespace Garsatra.Helpers
             // The 32-bit view is opened explicitly so the same key is read from both 32- and
             // 64-bit processes.
             RegistryKey hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-            RegistryKey subKey = hklm.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v4\\Full\\");
-            return subKey;            
+            return hklm.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v4\\Full\\");
         }
 
         /// <summary>

@@ -686,14 +686,12 @@ namespace Garsatra.Editor.Controller
 		
 		private void SetMaxCommandID()
 		{
-			var maxID = reader.GetMaxCommandID();
-			history.MaxCommandID = maxID;
+			history.MaxCommandID = reader.GetMaxCommandID();
 		}
 		
 		private void SetCommandIndex()
 		{
-			var index = reader.GetCommandIndex();
-			history.IndexAfterLastCommand = index;
+			history.IndexAfterLastCommand = reader.GetCommandIndex();
 		}
 		
 		private void AddShapes(ref Dictionary<uint, Shape> shapesById)

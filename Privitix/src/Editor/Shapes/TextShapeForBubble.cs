@@ -126,8 +126,7 @@ namespace Garsatra.Editor.Shapes
     {
       get
       {
-        double ret = (resizeTransform != null ? realWidth * realWidthFractor : realWidth) * 3.5;
-        return ret;
+        return (resizeTransform != null ? realWidth * realWidthFractor : realWidth) * 3.5;
       }
     }
   }

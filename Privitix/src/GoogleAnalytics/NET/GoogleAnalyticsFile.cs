@@ -17,8 +17,7 @@ namespace Garsatra.GoogleAnalytics.NET
             {
                 using (StreamWriter sw = new StreamWriter(FormPathToFile()))
                 {
-                    string serialzed = JsonConvert.SerializeObject(items);
-                    sw.Write(serialzed);
+                    sw.Write(JsonConvert.SerializeObject(items));
                 }
             }
             catch (Exception e)

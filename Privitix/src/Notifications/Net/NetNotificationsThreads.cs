@@ -339,8 +339,7 @@ namespace Garsatra.Notifications.Net
 
             NotificationSubscribeMessage subscribeMessage = new NotificationSubscribeMessage();
 
-            string authToken = AppSettings.DataProtector.Decrypt(encryptedToken);
-            subscribeMessage.access_token = authToken;
+            subscribeMessage.access_token = AppSettings.DataProtector.Decrypt(encryptedToken);
 
             subscribeMessage.language = Garsatra.AppSettings.SettingsManager.Instance.Language == AppSettings.Language.RU ? ProtoLanguage.RUSSIAN : ProtoLanguage.ENGLISH;
 

@@ -62,12 +62,10 @@ namespace Garsatra.Screenshot.Crop
 
         public BitmapSource toBitmapSource(double DpiX, double DpiY, PixelFormat format)
         {
-            BitmapSource rv = BitmapSource.Create(
+            return BitmapSource.Create(
                 Width, Height, DpiX, DpiY,
                 format, null,
                 buffer, rawStride);
-
-            return rv;
         }
 
         /// <summary>

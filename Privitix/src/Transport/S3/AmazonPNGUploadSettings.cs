@@ -49,8 +49,7 @@ namespace Garsatra.Transport.S3
                 try
                 {
                     // Falls back to the generic binary type when the extension is unknown.
-                    var mime = Mimes.GetMimeType(this.ext);
-                    return mime;
+                    return Mimes.GetMimeType(this.ext);
                 }
                 catch
                 {

@@ -99,8 +99,7 @@ namespace Garsatra.Editor.View.Buttons
 
                 // Image plus 20-unit allowance and text are centred; the text starts 16 plus
                 // ExtraOffset after the image.
-                var dist = (Width - width) / 2;
-                var imagePos = dist;
+                var imagePos = (Width - width) / 2;
                 var titlePos = imagePos + 16 + ExtraOffset;
 
 

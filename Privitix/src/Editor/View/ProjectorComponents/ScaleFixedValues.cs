@@ -43,8 +43,7 @@ namespace Garsatra.Editor.View.ProjectorComponents
         /// </summary>
         public double PeekNext()
         {
-            int nextIndex = NextIndex;
-            return scales[nextIndex];
+            return scales[NextIndex];
         }
 
         public void MoveToNext()
