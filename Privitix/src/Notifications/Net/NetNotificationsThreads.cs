@@ -79,7 +79,6 @@ namespace Garsatra.Notifications.Net
             TcpClient client = null;
             NetworkStream stream = null;
             SslStream sslStream = null;
-            bool registeredNull = false;
 
             try
             {
@@ -115,11 +114,7 @@ namespace Garsatra.Notifications.Net
                         }
                         else
                         {
-                            if (!registeredNull)
-                            {
-                                registeredNull = true;
-                                Logs.Logger.Instance.WriteMessageToLog("NetNotificationsThreads.MainthreadProc", "Registered null message!");
-                            }
+                            Logs.Logger.Instance.WriteMessageToLog("NetNotificationsThreads.MainthreadProc", "Registered null message!");
                             break;
                         }
 
