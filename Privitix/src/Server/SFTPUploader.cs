@@ -79,36 +79,46 @@ namespace Garsatra.Server
 			// The extension is passed separately to the path and URL formatters, so it is not part
 			// of the prepared name.
 			var filename = PrepareFileName(thetitle.ToFileName());
-			var keyFile = SetKeyFile();
-			using (var sftpclient = SetupSFTP(keyFile))
+			PrivateKeyFile keyFile = null;
+			try
 			{
-				try
+				keyFile = SetKeyFile();
+				using (var sftpclient = SetupSFTP(keyFile))
 				{
-					progressIndex = NotificationManager.Instance.ShowProgress("");
-					sftpclient.Connect();
-					using (var ms = new MemoryStream(pngBuffer))
+					try
 					{
-						progressTotal = ms.Length;
-						sftpclient.UploadFile(ms, UploadFormatter.FormatSFTPPath(SettingsManager.Instance.SFTP_folder, filename, extension), Callback_Progress);
+						progressIndex = NotificationManager.Instance.ShowProgress("");
+						sftpclient.Connect();
+						using (var ms = new MemoryStream(pngBuffer))
+						{
+							progressTotal = ms.Length;
+							sftpclient.UploadFile(ms, UploadFormatter.FormatSFTPPath(SettingsManager.Instance.SFTP_folder, filename, extension), Callback_Progress);
+						}
+						sftpclient.Disconnect();
+						url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.SFTP_baseURL, filename, extension);
+						result = ImplementResult.Success;
+						var command = new AddPictureToLatestCommand(thetitle.ToPureNameWithoutDate(), DateTime.Now, pngBuffer, extension, url);
+						command.Execute();
 					}
-					sftpclient.Disconnect();
-					url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.SFTP_baseURL, filename, extension);
-					result = ImplementResult.Success;
-					var command = new AddPictureToLatestCommand(thetitle.ToPureNameWithoutDate(), DateTime.Now, pngBuffer, extension, url);
-					command.Execute();
+					catch (Exception e)
+					{
+						Logger.Instance.WriteExceptionToLog("SFTPUploader.Send", e);
+						result = ImplementResult.Fail;
+						// The progress entry is hidden here and again in finally, so HideProgress must
+						// tolerate the same index twice.
+						NotificationManager.Instance.HideProgress(progressIndex);
+					}
+					finally
+					{
+						NotificationManager.Instance.HideProgress(progressIndex);
+					}
 				}
-				catch (Exception e)
-				{
-					Logger.Instance.WriteExceptionToLog("SFTPUploader.Send", e);
-					result = ImplementResult.Fail;
-					// The progress entry is hidden here and again in finally, so HideProgress must
-					// tolerate the same index twice.
-					NotificationManager.Instance.HideProgress(progressIndex);
-				}
-				finally
-				{
-					NotificationManager.Instance.HideProgress(progressIndex);
-				}
+			}
+			catch (Exception e)
+			{
+				// An unreadable key file or a bad port or host throws before the upload starts.
+				Logger.Instance.WriteExceptionToLog("SFTPUploader.Send", e);
+				result = ImplementResult.Fail;
 			}
 			DisposeKeyFile(keyFile);
 			return result;
@@ -174,34 +184,44 @@ namespace Garsatra.Server
 			// Only the last path segment of fileName is uploaded and linked, but the recent list
 			// records fileName as given.
 			var filename = PrepareFileName(Path.GetFileName(fileName));
-			var keyFile = SetKeyFile();
-			using (var sftpClient = SetupSFTP(keyFile))
+			PrivateKeyFile keyFile = null;
+			try
 			{
-				try
+				keyFile = SetKeyFile();
+				using (var sftpClient = SetupSFTP(keyFile))
 				{
-					progressIndex = NotificationManager.Instance.ShowProgress("");
-					sftpClient.Connect();
-					using (var strm = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+					try
 					{
-						progressTotal = strm.Length;
-						sftpClient.UploadFile(strm, UploadFormatter.FormatSFTPPath(SettingsManager.Instance.SFTP_folder, filename), Callback_Progress);
+						progressIndex = NotificationManager.Instance.ShowProgress("");
+						sftpClient.Connect();
+						using (var strm = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+						{
+							progressTotal = strm.Length;
+							sftpClient.UploadFile(strm, UploadFormatter.FormatSFTPPath(SettingsManager.Instance.SFTP_folder, filename), Callback_Progress);
+						}
+						sftpClient.Disconnect();
+						url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.SFTP_baseURL, filename);
+						result = ImplementResult.Success;
+						var command = new AddFileToLatestCommand(fileName, DateTime.Now, url);
+						command.Execute();
 					}
-					sftpClient.Disconnect();
-					url = UploadFormatter.FormatBaseUrl(SettingsManager.Instance.SFTP_baseURL, filename);
-					result = ImplementResult.Success;
-					var command = new AddFileToLatestCommand(fileName, DateTime.Now, url);
-					command.Execute();
+					catch (Exception e)
+					{
+						NotificationManager.Instance.HideProgress(progressIndex);
+						Logger.Instance.WriteExceptionToLog("SFTPUploader.Send", e);
+						result = ImplementResult.Fail;
+					}
+					finally
+					{
+						NotificationManager.Instance.HideProgress(progressIndex);
+					}
 				}
-				catch (Exception e)
-				{
-					NotificationManager.Instance.HideProgress(progressIndex);
-					Logger.Instance.WriteExceptionToLog("SFTPUploader.Send", e);
-					result = ImplementResult.Fail;
-				}
-				finally
-				{
-					NotificationManager.Instance.HideProgress(progressIndex);
-				}
+			}
+			catch (Exception e)
+			{
+				// An unreadable key file or a bad port or host throws before the upload starts.
+				Logger.Instance.WriteExceptionToLog("SFTPUploader.SendFile", e);
+				result = ImplementResult.Fail;
 			}
 			DisposeKeyFile(keyFile);
 			return result;
