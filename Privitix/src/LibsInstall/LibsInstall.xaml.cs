@@ -195,7 +195,7 @@ namespace Garsatra.LibsInstall
                 process.StartInfo = psi;
                 process.Start();
 
-                if (process.WaitForExit(60 * 1000))
+                if (process.WaitForExit(60 * 1000) && process.ExitCode == 0)
                 {
                     result = true;
                     OnPercent(75);
